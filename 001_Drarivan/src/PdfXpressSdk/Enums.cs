@@ -79,7 +79,9 @@ namespace Drarivan.PdfXpressSdk
         /// Values run from 0 to 4 in declaration order. New methods should be appended so existing
         /// values do not change.
         /// </summary>
-        RC4_40Bit_Acrobat3AndLater, RC4_128Bit_Acrobat5AndLater, RC4_128Bit_Acrobat6AndLater, AES_128Bit_Acrobat7AndLater, AES_256Bit_Acrobat9AndLater
+        RC4_40Bit_Acrobat3AndLater, RC4_128Bit_Acrobat5AndLater, RC4_128Bit_Acrobat6AndLater, AES_128Bit_Acrobat7AndLater, AES_256Bit_Acrobat9AndLater,
+        None = RC4_40Bit_Acrobat3AndLater,
+        RC4_40 = RC4_40Bit_Acrobat3AndLater
     };
 
 
@@ -374,7 +376,8 @@ namespace Drarivan.PdfXpressSdk
 	public enum PdfCoordinateSystem
     {
         DefaultUserSpace,
-        RotatedCroppedUserSpace
+        RotatedCroppedUserSpace,
+        RawMediaBox = DefaultUserSpace
     }
 
     /// <summary>
