@@ -7,6 +7,29 @@ namespace Drarivan.Tests.Part004
     public class CharacterSetTests
     {
         [Fact]
+        public void FactoriesAddRemoveContainsAndCopy()
+        {
+            var set = CharacterSet.Digits;
+            Assert.True(set.IsKnownCharacterSet);
+            Assert.Equal(Language.WesternEuropean, set.Language);
+
+            set.Add("b a");
+            Assert.True(set.Contains('a') && set.Contains(' ') && set.Contains('b'));
+            Assert.False(set.IsKnownCharacterSet);
+
+            // Removing nothing keeps every character, white space included.
+            set.Remove("");
+            Assert.True(set.Contains(' '));
+            set.Remove("a");
+            Assert.False(set.Contains('a'));
+            Assert.True(set.Contains('b'));
+
+            Assert.Equal(CharacterSet.UpperCase, new CharacterSet(CharacterSet.UpperCase));
+            set.Language = Language.German;
+            Assert.Equal(new[] { Language.German }, set.GetMultipleLanguages());
+        }
+
+        [Fact]
         public void SetMultipleLanguagesKeepsLanguagesOfOneGroupTogether()
         {
             var set = CharacterSet.Digits;
@@ -25,6 +48,26 @@ namespace Drarivan.Tests.Part004
 
             // A refused call leaves the set as it was.
             Assert.Equal(new[] { Language.Vietnamese, Language.WesternEuropean }, set.GetMultipleLanguages());
+        }
+
+        [Fact]
+        public void UnsupportedCombinationsAreRefusedWithTheirMessages()
+        {
+            var digits = CharacterSet.Digits;
+            var e = Assert.Throws<InvalidOperationException>(() => digits.Language = Language.Japanese);
+            Assert.Contains("Japanese", e.Message);
+            Assert.Equal(Language.WesternEuropean, digits.Language);
+
+            var japanese = new CharacterSet();
+            japanese.Language = Language.Japanese;
+            Assert.Throws<InvalidOperationException>(() => japanese.Add("a"));
+
+            var greek = new CharacterSet();
+            greek.Language = Language.Greek;
+            e = Assert.Throws<InvalidOperationException>(() => new CharacterSet().Add(greek));
+            Assert.Contains("Greek", e.Message);
+            e = Assert.Throws<InvalidOperationException>(() => greek.Add("q"));
+            Assert.Contains("'q'", e.Message);
         }
     }
 }

@@ -917,8 +917,9 @@ namespace Drarivan.SmartZoneOCRSdk
 				}
 				// Splitting this set on the characters to remove leaves the runs between them;
 				// joining the runs gives the set without those characters. Characters to remove
-				// that are not in the set have no effect.
-				string[] chars = this.m_Charset.Split(characters.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+				// that are not in the set have no effect, and no characters remove nothing (Split
+				// would take an empty separator list as white space).
+				string[] chars = characters.Length == 0 ? new[] { this.m_Charset } : this.m_Charset.Split(characters.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 				string res = string.Empty;
 				foreach (string ch in chars)
 				{

@@ -22,14 +22,18 @@ namespace Drarivan.SmartZoneOCRSdk {
     public enum ErrorLevelInfo : int {
         Production = 0,
         Development = 1,
-        Detailed = 2
+        Detailed = 2,
+        Error = Production,
+        Warning = Development,
+        Information = Detailed
     }
 
     /// <summary>The dialog shown on loading of the library, sets if the evaluation mode is timed or watermarking.</summary>
     public enum EvaluationMode : int {
         TrialDialog = 0,
         Timeout = 1,
-        Watermark = 2
+        Watermark = 2,
+        Full = 3
     }
 
     /// <summary>Different values of areas - for future use.</summary>
