@@ -1746,11 +1746,11 @@ namespace Drarivan.FormDirectorSdk
 			}
 		}
 
-		private void A( IntPtr handle, About.ReflectionInvoker.ValueKindAlt kind )
+		private void A( IntPtr handle, Drarivan.HdibMethods.HdibMethods.ExpectedPrivateFromHdibMethods kind )
 		{
 			// Only the Secondary kind is supported. The HDIB is imported and then freed with
 			// GlobalFree, so this method takes ownership of the handle.
-			if( kind == About.ReflectionInvoker.ValueKindAlt.Secondary )
+			if( kind == Drarivan.HdibMethods.HdibMethods.ExpectedPrivateFromHdibMethods.TransferInternal )
 			{
 				this.Hdib = handle;
 
@@ -1766,11 +1766,11 @@ namespace Drarivan.FormDirectorSdk
 			}
 		}
 		
-		private IntPtr A( About.ReflectionInvoker.EnumKindAlt kind )
+		private IntPtr A( Drarivan.HdibMethods.HdibMethods.ExpectedPrivateToHdibMethods kind )
 		{
 			// The Secondary kind is rejected; any other kind returns a new HDIB from the Hdib
 			// getter.
-			if( kind == About.ReflectionInvoker.EnumKindAlt.Secondary )
+			if( kind == Drarivan.HdibMethods.HdibMethods.ExpectedPrivateToHdibMethods.TransferInternal )
 			{
 				throw new InvalidOperationException( TextTable.GetString98() );
 			}
@@ -1781,7 +1781,7 @@ namespace Drarivan.FormDirectorSdk
 		// methods
 		public void CopyTo( object destination )
 		{
-			About.ReflectionInvoker.InvokeWithConversion( this, destination );
+			Drarivan.HdibMethods.HdibMethods.CopyTo( this, destination );
 		}
 		
 		/// <summary>

@@ -20,7 +20,7 @@ namespace About {
         /// </summary>
         private static bool IsLoaded = false;
 
-        private static WorkerLibrary Library;
+        private static CaseMappings.LibraryLoader Library;
         /// <summary>
         /// Callback signatures handed to native code. Strings arrive as null-terminated UTF-16
         /// (LPWStr). The native side keeps only a function pointer, so the caller must hold a
@@ -309,15 +309,15 @@ namespace About {
             System.Threading.Monitor.Enter(syncRoot);
             try {
                 // Library is reassigned on every call, including when IsLoaded is already true.
-                Library = new WorkerLibrary();
+                Library = new CaseMappings.LibraryLoader();
                 try {
                     if (!IsLoaded) {
-                        Library.A(GetLibraryName(), TextResources.TextTable.GetString103(), GetPlatformName());
+                        Library.LoadFromFile(GetLibraryName(), TextResources.TextTable.GetString103(), GetPlatformName());
                         IsLoaded = true;
                     }
                     return;
                 } catch (WorkerException) {
-                    if (System.IO.File.Exists(Library.c())) {
+                    if (System.IO.File.Exists(Library.GetCachedPath())) {
                         throw new Drarivan.FormDirectorSdk.InternalErrorException(TextResources.TextTable.GetString104());
                     }
                     throw;
@@ -338,7 +338,7 @@ namespace About {
             System.Threading.Monitor.Enter(syncRoot);
             try {
                 if (IsLoaded) {
-                    Library.C();
+                    Library.UsesManagedFallback();
                     IsLoaded = false;
                 }
             } finally {

@@ -69,7 +69,7 @@ namespace Drarivan.FormDirectorSdk
 			}
 
 			this.parent = parent;
-			this.parentDllHandle = parent.A();
+			this.parentDllHandle = parent.GetWorkspace();
 
 			// A parent without a native session cannot serve this file, so construction fails
 			// instead of leaving an object whose calls would all hit a null handle.
@@ -138,7 +138,7 @@ namespace Drarivan.FormDirectorSdk
 			IntPtr tempFilePointer = IntPtr.Zero;
 			// The file handle is wrapped only after the open succeeds; on failure ErrorChecker
 			// throws and filePointer stays null, so IsLocked stays false.
-			ErrorChecker.A(WorkerNative.OpenFileForReadWrite(parentDllHandle, FullPath, out tempFilePointer, 0, 1));
+			ErrorChecker.ThrowForCode(WorkerNative.OpenFileForReadWrite(parentDllHandle, FullPath, out tempFilePointer, 0, 1));
 
 			// Create file pointer.
 			filePointer = new LockHandle(parentDllHandle, tempFilePointer);
@@ -281,7 +281,7 @@ namespace Drarivan.FormDirectorSdk
 				if (filePointer == null)
 				{
 					fileHandleState = false;
-					ErrorChecker.A(WorkerNative.OpenFileForRead(parentDllHandle, FullPath, out fileHandle, 0, 1));
+					ErrorChecker.ThrowForCode(WorkerNative.OpenFileForRead(parentDllHandle, FullPath, out fileHandle, 0, 1));
 					filePointer = new LockHandle(parentDllHandle, fileHandle);
 				}
 
@@ -293,7 +293,7 @@ namespace Drarivan.FormDirectorSdk
 
 					// Parsing runs the registered callbacks synchronously, and they fill Fields,
 					// TemplateImages, Operations and OtherDataItems.
-					ErrorChecker.A(WorkerNative.ParseFormDefinitionFile(parentDllHandle, filePointer.A()));
+					ErrorChecker.ThrowForCode(WorkerNative.ParseFormDefinitionFile(parentDllHandle, filePointer.GetHandleValue()));
 				}
 
 				// Reached only if parsing succeeded; after an exception HasChanged keeps its
@@ -328,38 +328,38 @@ namespace Drarivan.FormDirectorSdk
 				}
 
 				// Write the file.
-				ErrorChecker.A(WorkerNative.SetWriterFileHandle(parentDllHandle, filePointer.A()));
+				ErrorChecker.ThrowForCode(WorkerNative.SetWriterFileHandle(parentDllHandle, filePointer.GetHandleValue()));
 				// The native writer expects this exact nesting: begin file, fields, template
 				// images, operation collection, other data item collection, end file. Reordering
 				// or skipping a begin or end call breaks the file.
-				ErrorChecker.A(WorkerNative.BeginFormFile(parentDllHandle, Name));
+				ErrorChecker.ThrowForCode(WorkerNative.BeginFormFile(parentDllHandle, Name));
 
-				Fields.A(parentDllHandle);
+				Fields.WriteTo(parentDllHandle);
 
-				TemplateImages.A(parentDllHandle);
+				TemplateImages.SaveItems(parentDllHandle);
 
-				ErrorChecker.A(WorkerNative.BeginFormOperationCollection(parentDllHandle));
+				ErrorChecker.ThrowForCode(WorkerNative.BeginFormOperationCollection(parentDllHandle));
 
 				// Write out operation ODIs
 				foreach (DataItem dItem in Operations)
 				{
-					ErrorChecker.A(WorkerNative.WriteFormOperation(parentDllHandle, dItem.Type, dItem.A()));
+					ErrorChecker.ThrowForCode(WorkerNative.WriteFormOperation(parentDllHandle, dItem.Type, dItem.GetRawContent()));
 				}
 
-				ErrorChecker.A(WorkerNative.EndFormOperationCollection(parentDllHandle));
+				ErrorChecker.ThrowForCode(WorkerNative.EndFormOperationCollection(parentDllHandle));
 
-				ErrorChecker.A(WorkerNative.BeginFormOtherDataItemCollection(parentDllHandle));
+				ErrorChecker.ThrowForCode(WorkerNative.BeginFormOtherDataItemCollection(parentDllHandle));
 
 				// Write out other ODIs.
 				foreach (DataItem dItem in OtherDataItems)
 				{
-					ErrorChecker.A(WorkerNative.WriteFormOtherDataItem(parentDllHandle, dItem.Type, dItem.A()));
+					ErrorChecker.ThrowForCode(WorkerNative.WriteFormOtherDataItem(parentDllHandle, dItem.Type, dItem.GetRawContent()));
 				}
 
-				ErrorChecker.A(WorkerNative.EndFormOtherDataItemCollection(parentDllHandle));
+				ErrorChecker.ThrowForCode(WorkerNative.EndFormOtherDataItemCollection(parentDllHandle));
 
 				// Finalize and complete the file write operation
-				ErrorChecker.A(WorkerNative.EndFormFile(parentDllHandle));
+				ErrorChecker.ThrowForCode(WorkerNative.EndFormFile(parentDllHandle));
 			}
 
 			// Cleared only after EndFormFile returns without throwing.
@@ -404,24 +404,24 @@ namespace Drarivan.FormDirectorSdk
 		{
 			// The returned index is passed back to native code, and later field callbacks use it
 			// to find this field in Fields.
-			index = Fields.A(parentDllHandle, name, type, flags, page, fieldNumber);
+			index = Fields.AddField(parentDllHandle, name, type, flags, page, fieldNumber);
 		}
 
 		private void _getFieldValueCallback(IntPtr parameter, int fieldIndex, string type, string value)
 		{
 			// fieldIndex must be an index returned earlier from the field callback during this
 			// parse; any other value throws out of the collection indexer.
-			Fields[fieldIndex].Construction.A(type, value, fileVersion);
+			Fields[fieldIndex].Construction.Initialize(type, value, fileVersion);
 		}
 
 		private void _getFieldOperationsCallback(IntPtr parameter, int fieldIndex, string type, string value)
 		{
-			Fields[fieldIndex].Operations.A(type, value, fileVersion);
+			Fields[fieldIndex].Operations.AddItem(type, value, fileVersion);
 		}
 
 		private void _getFieldOtherValueCallback(IntPtr parameter, int fieldIndex, string type, string value)
 		{
-			Fields[fieldIndex].OtherDataItems.A(type, value, fileVersion);
+			Fields[fieldIndex].OtherDataItems.AddItem(type, value, fileVersion);
 		}
 
 		private void _getTemplateImageCallback(IntPtr parameter
@@ -433,17 +433,17 @@ namespace Drarivan.FormDirectorSdk
 		                              , float width
 		                              , float height)
 		{
-			TemplateImages.A(parentDllHandle, name, data, imageType, length, dpi, width, height);
+			TemplateImages.AddFromData(parentDllHandle, name, data, imageType, length, dpi, width, height);
 		}
 
 		private void _getOperationCallback(IntPtr parameter, string name, string note)
 		{
-			Operations.A(name, note, fileVersion);
+			Operations.AddItem(name, note, fileVersion);
 		}
 
 		private void _getOtherValueCallback(IntPtr data, string name, string value)
 		{
-			OtherDataItems.A(name, value, fileVersion);
+			OtherDataItems.AddItem(name, value, fileVersion);
 		}
 	}
 }

@@ -89,7 +89,7 @@ namespace Drarivan.FormDirectorSdk
 				val = WorkerNative.Initialize(out handle, TextTable.GetString41(), kCompilationString, messageHandler, IntPtr.Zero);
 				if (val != 0)
 				{
-					ErrorChecker.A(val);
+					ErrorChecker.ThrowForCode(val);
 				}
 				// Adds this instance's reference; ReleaseHandle disposes the handle only when the
 				// native count reaches zero.
@@ -97,7 +97,7 @@ namespace Drarivan.FormDirectorSdk
 				messageHandler = new WorkerNative.AbortCheckCallback(this.IsInDesignMode);
 				if (val != 0)
 				{
-					ErrorChecker.A(val);
+					ErrorChecker.ThrowForCode(val);
 				}
 				licensing = new Licensing(this);
 			}
@@ -218,7 +218,7 @@ namespace Drarivan.FormDirectorSdk
 				val = WorkerNative.GetDebug(handle, out value);
 				if (val != 0)
 				{
-					ErrorChecker.A(val);
+					ErrorChecker.ThrowForCode(val);
 				}
 
 				// Any nonzero native value reads as true.
@@ -232,7 +232,7 @@ namespace Drarivan.FormDirectorSdk
 				val = WorkerNative.SetDebug(handle, Convert.ToInt32(value));
 				if (val != 0)
 				{
-					ErrorChecker.A(val);
+					ErrorChecker.ThrowForCode(val);
 				}
 			}
 		}
@@ -251,7 +251,7 @@ namespace Drarivan.FormDirectorSdk
 				val = WorkerNative.GetDebugLogFile(handle, out value);
 				if (val != 0)
 				{
-					ErrorChecker.A(val);
+					ErrorChecker.ThrowForCode(val);
 				}
 
 				return value;
@@ -264,7 +264,7 @@ namespace Drarivan.FormDirectorSdk
 				val = WorkerNative.SetDebugLogFile(handle, value);
 				if (val != 0)
 				{
-					ErrorChecker.A(val);
+					ErrorChecker.ThrowForCode(val);
 				}
 			}
 		}
@@ -283,7 +283,7 @@ namespace Drarivan.FormDirectorSdk
 				val = WorkerNative.GetErrorLevel(handle, out level);
 				if (val != 0)
 				{
-					ErrorChecker.A(val);
+					ErrorChecker.ThrowForCode(val);
 				}
 
 				// The native integer is cast with no range check, so an unknown level comes back
@@ -298,7 +298,7 @@ namespace Drarivan.FormDirectorSdk
 				val = WorkerNative.SetErrorLevel(handle, (int) value);
 				if (val != 0)
 				{
-					ErrorChecker.A(val);
+					ErrorChecker.ThrowForCode(val);
 				}
 			}
 		}
