@@ -56,7 +56,8 @@ extern "C" size_t GlobalSize(uintptr_t handle);
 typedef int GpStatus;
 struct GpBitmap;
 struct GpRect { int X, Y, Width, Height; };
-struct GpBitmapData { unsigned Width, Height; int Stride; int PixelFormat; void *Scan0; uintptr_t Reserved; };
+// libgdiplus fills more than the Windows fields (palette, properties, resolution, ...): room for them.
+struct GpBitmapData { unsigned Width, Height; int Stride; int PixelFormat; void *Scan0; uintptr_t Reserved; uint8_t libgdiplusFields[128]; };
 struct GpPalette { unsigned Flags, Count; uint32_t Entries[256]; };
 extern "C" {
 GpStatus GdipCreateBitmapFromScan0(int width, int height, int stride, int format, uint8_t *scan0, GpBitmap **bitmap);
@@ -71,6 +72,21 @@ GpStatus GdipSetImagePalette(GpBitmap *image, const GpPalette *palette);
 GpStatus GdipGetImageHorizontalResolution(GpBitmap *image, float *resolution);
 GpStatus GdipGetImageVerticalResolution(GpBitmap *image, float *resolution);
 GpStatus GdipBitmapSetResolution(GpBitmap *bitmap, float x, float y);
+struct GdiplusStartupInput { unsigned version; void *debugCallback; int suppressBackgroundThread, suppressExternalCodecs; };
+int GdiplusStartup(uintptr_t *token, const GdiplusStartupInput *input, void *output);
+}
+
+// libgdiplus makes bitmaps only once started; Mono starts it when System.Drawing is first used,
+// which may come after this worker's first bitmap.
+static void startGdiplus()
+{
+    static bool started = false;
+    if (!started) {
+        uintptr_t token;
+        GdiplusStartupInput input = {1, nullptr, 0, 0};
+        GdiplusStartup(&token, &input, nullptr);
+        started = true;
+    }
 }
 enum { Format1bpp = 0x00030101, Format8bpp = 0x00030803, Format24bpp = 0x00021808, Format32bppRgb = 0x00022009, Format32bppArgb = 0x0026200A };
 
@@ -438,6 +454,7 @@ static GpBitmap *toBitmap(const Raster &r)
 {
     GpBitmap *bitmap = nullptr;
     int format = gdiplusFormat(r.bpp);
+    startGdiplus();
     if (GdipCreateBitmapFromScan0(r.width, r.height, 0, format, nullptr, &bitmap) != 0)
         throw InvalidBitmap;
     GpRect rect = {0, 0, r.width, r.height};

@@ -7,8 +7,9 @@
 
 std::recursive_mutex workerLock;
 
-static std::map<int, std::unique_ptr<Workspace>> workspaces;
-static std::map<int, std::shared_ptr<Object>> objects;
+// Never destroyed: objects still held at exit would be destroyed after the libraries they use.
+static std::map<int, std::unique_ptr<Workspace>> &workspaces = *new std::map<int, std::unique_ptr<Workspace>>();
+static std::map<int, std::shared_ptr<Object>> &objects = *new std::map<int, std::shared_ptr<Object>>();
 static int lastHandle = 0;
 
 void fail(int source, int code, const std::string &message)
@@ -103,18 +104,17 @@ void Workspace::log(const std::string &line)
     out << line << "\n";
 }
 
-// Fills the error record and writes the call to the log: errors at every level, each call from
-// Development (1) on, with the source file at Detailed (2).
+// Fills the error record of a failed call (a successful one leaves it as it was: callers release
+// with the record of a failure before they read it) and writes the call to the log: errors at
+// every level, each call from Development (1) on, with the source file at Detailed (2).
 void record(int workspace, const char *function, ErrorInfo *err, const WorkerError *error)
 {
-    if (err) {
+    if (err && error) {
         memset(err, 0, sizeof *err);
-        if (error) {
-            err->code = (error->source << 16) | error->code;
-            std::u16string message = toUtf16(error->message);
-            message.resize(std::min<size_t>(message.size(), 511));
-            memcpy(err->message, message.data(), message.size() * sizeof(char16_t));
-        }
+        err->code = (error->source << 16) | error->code;
+        std::u16string message = toUtf16(error->message);
+        message.resize(std::min<size_t>(message.size(), 511));
+        memcpy(err->message, message.data(), message.size() * sizeof(char16_t));
     }
     auto found = workspaces.find(workspace);
     if (found == workspaces.end())

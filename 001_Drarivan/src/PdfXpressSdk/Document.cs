@@ -2433,7 +2433,7 @@ namespace Drarivan.PdfXpressSdk
                     // The native HBITMAP is deleted as soon as the copy exists, because the
                     // returned Bitmap no longer needs it. Deleting it before FromHbitmap would
                     // leave nothing to copy.
-                    DeleteObject(bitmapPointer.ToInt32());
+                    DeleteObject(bitmapPointer);
                 }
             }
             return generatedBitmap;
@@ -2447,7 +2447,7 @@ namespace Drarivan.PdfXpressSdk
         /// <param name="hObject">The IntPtr of the GDI object to be disposed.</param>
         /// <returns></returns>
         [DllImport(GDI32)]
-        private static extern int DeleteObject(int hObject);
+        private static extern int DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// Returns the size of a global memory block, or zero for an invalid handle.
@@ -2464,6 +2464,7 @@ namespace Drarivan.PdfXpressSdk
         public int RenderPageToDib(int pageNumber)
         {
             RenderOptions ro = new RenderOptions();
+            ro.ProduceDibSection = false;
             // forward call.
             IntPtr val = this.RenderPageToUnmanagedMemory(pageNumber, ro);
             // The caller owns the returned DIB handle; this method never frees it.
@@ -3684,6 +3685,21 @@ namespace Drarivan.PdfXpressSdk
                 throw new PdfXpressException("Document already has Security.");
             }
 
+            //Perform error checking on the security passed in based on the Encrypt Method.
+            if (security.EncryptMethod == EncryptMethod.RC4_40)
+            {
+                // Under RC4_40, these four permissions have to stay NotApplicable; any other value
+                // is rejected before the document gets the security.
+                if (security.DocumentAssembly != PermissionStatus.NotApplicable)
+                    throw new PdfXpressException(String.Format("The permission DocumentAssembly is not applicable for the current EncryptMethod."));
+                if (security.SigningAndFillingOfFormFields != PermissionStatus.NotApplicable)
+                    throw new PdfXpressException(String.Format("The permission SigningAndFillingOfFormFields is not applicable for the current EncryptMethod."));
+                if (security.ContentCopyingForAccessibility != PermissionStatus.NotApplicable)
+                    throw new PdfXpressException(String.Format("The permission ContentCopyingForAccessibility is not applicable for the current EncryptMethod."));
+                if (security.HighResolutionPrinting != PermissionStatus.NotApplicable)
+                    throw new PdfXpressException(String.Format("The permission HighResolutionPrinting is not applicable for the current EncryptMethod."));
+            }
+
             //Create the error variable.
             WorkerErrorInfo err = new WorkerErrorInfo();
 
@@ -3706,21 +3722,6 @@ namespace Drarivan.PdfXpressSdk
             //Set the security object to use the correct encryption method.
             success = NativeMethods.WorkerDocumentSetEncryptMethod(this._workspaceClient.Agent.Id, this.docInfoRef, this.securityInfoRef, security.EncryptMethod, err);
             ErrorHandler.HandleErrorInfo(!success, err);
-
-            //Perform error checking on the security passed in based on the Encrypt Method.
-            if (security.EncryptMethod == EncryptMethod.RC4_40)
-            {
-                // Under RC4_40, these four permissions have to stay NotApplicable; any other value
-                // is rejected before the permissions are written.
-                if (security.DocumentAssembly != PermissionStatus.NotApplicable)
-                    throw new PdfXpressException(String.Format("The permission DocumentAssembly is not applicable for the current EncryptMethod."));
-                if (security.SigningAndFillingOfFormFields != PermissionStatus.NotApplicable)
-                    throw new PdfXpressException(String.Format("The permission SigningAndFillingOfFormFields is not applicable for the current EncryptMethod."));
-                if (security.ContentCopyingForAccessibility != PermissionStatus.NotApplicable)
-                    throw new PdfXpressException(String.Format("The permission ContentCopyingForAccessibility is not applicable for the current EncryptMethod."));
-                if (security.HighResolutionPrinting != PermissionStatus.NotApplicable)
-                    throw new PdfXpressException(String.Format("The permission HighResolutionPrinting is not applicable for the current EncryptMethod."));
-            }
 
             //Set ChangingTheDocument
             this.SetPermissionIfApplicable(Permission.ChangingTheDocument, security.ChangingTheDocument, security.EncryptMethod, err);
