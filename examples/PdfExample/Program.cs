@@ -4,8 +4,8 @@ using System.Drawing.Imaging;
 using System.IO;
 using Drarivan.PdfXpressSdk;
 
-// Starts the PDF engine, makes a PDF, opens it, prints its pages' sizes, renders page 1 to a PNG,
-// changes the title and saves it.
+// Starts the PDF engine, makes a PDF with a line of text, opens it, prints its pages' sizes, finds
+// a word on page 1, renders page 1 to a PNG, changes the title and saves it.
 class Program
 {
     static void Main(string[] args)
@@ -24,6 +24,7 @@ class Program
             {
                 doc.CreatePage(0, new PageOptions());
                 doc.CreatePage(1, new PageOptions { MediaWidth = 420, MediaHeight = 595 });
+                doc.AddText(new AddTextOptions { BoundingBox = new RectangleF(72, 600, 468, 120) }, 0, "Hello from the PDF example");
                 doc.Save(new SaveOptions { Filename = made });
             }
 
@@ -34,6 +35,14 @@ class Program
                 {
                     PageInfo info = doc.GetInfo(i);
                     Console.WriteLine("  page " + (i + 1) + ": " + info.MediaWidth + " x " + info.MediaHeight + " points");
+                }
+                using (TextFinder finder = doc.GetTextFinder(0, new TextFinderOptions()))
+                {
+                    string text = finder.GetText();
+                    int at = text.IndexOf("PDF");
+                    TextMatch match = finder.GetTextMatch(new TextMatchOptions { BeginTextOffset = at, EndTextOffset = at + 2, NumberOfWordsBeforeMatchToReport = 2 });
+                    PointF corner = match.BoundingQuadrilaterals[0].TopLeft;
+                    Console.WriteLine("  page 1 text: \"" + text + "\"; '" + match.MatchedText + "' after '" + match.WordsBefore + "' at " + corner.X + ", " + corner.Y);
                 }
                 string png = Path.Combine(folder, "page1.png");
                 using (Bitmap page = doc.RenderPageToBitmap(0))

@@ -46,6 +46,16 @@ const std::string &Document::bytes(bool withAnnotations)
     return renderBytes[k];
 }
 
+QPDFObjectHandle pageResources(QPDFObjectHandle page)
+{
+    QPDFObjectHandle resources = QPDFPageObjectHelper(page).getAttribute("/Resources", true);
+    if (!resources.isDictionary()) {
+        resources = QPDFObjectHandle::newDictionary();
+        page.replaceKey("/Resources", resources);
+    }
+    return resources;
+}
+
 static std::shared_ptr<Document> documentFor(int ref) { return getObject<Document>(ref); }
 
 // ---- options ----
@@ -288,6 +298,8 @@ static std::string saveBytes(Document &doc, DocumentOptions &options, CompressOp
         writer.setObjectStreamMode(qpdf_o_generate);
     }
     writer.setLinearization(options.linearize);
+    if (!doc.minimumVersion.empty())
+        writer.setMinimumPDFVersion(doc.minimumVersion);
     applySecurity(doc, writer);
     writer.write();
     std::shared_ptr<Buffer> buffer = writer.getBufferSharedPointer();

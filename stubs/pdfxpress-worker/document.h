@@ -39,6 +39,8 @@ struct Document : Object {
     // RemoveSecurity, after which saves are plain.
     std::shared_ptr<SecuritySettings> newSecurity;
     bool securityRemoved = false;
+    // The least PDF version a save writes (PDF/A-1 needs 1.4).
+    std::string minimumVersion;
 
     void edited() { revision++; }
     std::vector<QPDFObjectHandle> pages() { return pdf->getAllPages(); }
@@ -66,5 +68,18 @@ struct Page : Object {
 };
 
 std::string serialize(QPDF &pdf, bool preserveEncryption);
+// The page's own resource dictionary (an inherited one is copied to the page), made if missing.
+QPDFObjectHandle pageResources(QPDFObjectHandle page);
 class QPDFWriter;
 void applySecurity(Document &doc, QPDFWriter &writer);
+
+// Fonts for added text: the standard PDF font of a family (Monospace, SansSerif, Serif) and
+// style, and the metrics of the installed font that stands for it (widths per 1000 of the size
+// for WinAnsi codes 32-255, taken as the same Unicode characters).
+enum { Monospace, SansSerif, Serif };
+struct Metrics {
+    double widths[256] = {};
+    double ascent = 800, descent = 200;
+};
+Metrics metricsFor(int family, bool bold, bool italic);
+std::string standardFont(int family, bool bold, bool italic);
