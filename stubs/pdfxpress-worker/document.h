@@ -83,3 +83,7 @@ struct Metrics {
 };
 Metrics metricsFor(int family, bool bold, bool italic);
 std::string standardFont(int family, bool bold, bool italic);
+
+// Adds to the target's outline copies of the source's items that lead to the copied pages (source
+// page object -> the page it became in the target).
+void copyBookmarks(Document &target, Document &source, const std::map<QPDFObjGen, QPDFObjectHandle> &pages);

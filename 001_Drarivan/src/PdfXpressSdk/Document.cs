@@ -3148,6 +3148,12 @@ namespace Drarivan.PdfXpressSdk
             // The InsertPages function in C span inserts at the destination after the passed in page number
             // So just make sure this works as expected to the api callers
             PageList insertPageList = options.PageList;
+            // An empty list stands for all pages of the source, as PageList's summary says.
+            if (insertPageList.Count == 0)
+            {
+                insertPageList = new PageList();
+                insertPageList.Add(new PageRange());
+            }
             // Every range is inserted after the same target page, so the list is walked from the
             // back to leave the ranges in list order. For example, with ranges A then B and
             // InsertAtPageNumber 3, B goes in after page 2 first, then A goes in after page 2
@@ -3174,10 +3180,11 @@ namespace Drarivan.PdfXpressSdk
 
                     // Insert pages will insert after the page passed in, since we want them to be inserted at the begining of the document
                     // we will use page number -1.
-                    int insertAtPageNumber = options.InsertAtPageNumber - 1;
+                    int insertAtPageNumber = options.InsertAtPageNumber == -1 ? this.PageCount - 1 : options.InsertAtPageNumber - 1;
                     // The native call inserts after the given page, so 1 is subtracted.
                     // InsertAtPageNumber 0 becomes -1 and puts the pages at the front, and 3
-                    // becomes 2 so the first inserted page ends up as page 3.
+                    // becomes 2 so the first inserted page ends up as page 3; -1 appends after the
+                    // last page.
                     success = NativeMethods.WorkerSetInsertPageOptionsAfterPageNumber(_workspaceClient.Agent.Id, insertPagesOpt, insertAtPageNumber, err);
                     ErrorHandler.HandleErrorInfo(!success, err);
 
@@ -3349,7 +3356,10 @@ namespace Drarivan.PdfXpressSdk
                         // This check runs before UseAllPages is looked at, so an all-pages range
                         // still needs a positive PageCount.
                         if (pageCountToExtract <= 0)
+                        {
+                            shouldClearDocumentsCreated = true;
                             throw new ArgumentException("PageRange.PageCount of the ExtractPagesOptions' PageList must be greater than 0.");
+                        }
 
                         if (p.UseAllPages)
                         {
@@ -3391,6 +3401,8 @@ namespace Drarivan.PdfXpressSdk
                             if (canceled)
                                 break;
                         }
+                        if (canceled)
+                            break;
                     }
                 }
                 else // only one output document
@@ -3410,9 +3422,8 @@ namespace Drarivan.PdfXpressSdk
                         {
                             ExtractPageRange(ref insertPagesOptRef, extractedDocument, ref newDocumentPageCount,
                                 p, err, ref gcCancelInsertPages, ref canceled);
-                            // The running count only grows by the range's PageCount, and the next
-                            // range is appended after page newDocumentPageCount - 1.
-                            newDocumentPageCount += p.PageCount;
+                            // The next range is appended after the last page the document has now.
+                            newDocumentPageCount = extractedDocument.PageCount;
                         }
                         catch
                         {

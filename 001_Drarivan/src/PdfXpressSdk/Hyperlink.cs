@@ -144,7 +144,8 @@ namespace Drarivan.PdfXpressSdk
 				if (_workspaceClient != null)
 				{
 					WorkerErrorInfo workerErrorInfo = new WorkerErrorInfo();
-					float left = value.Left, top = value.Top, right = value.Right, bottom = value.Bottom;
+					// The getter's rectangle has the lower edge in Y, so its Bottom is the top in page space.
+					float left = value.Left, top = value.Bottom, right = value.Right, bottom = value.Top;
 					bool bSucceeded = NativeMethods.WorkerSetHyperlinkBoundingBoxLeft(_workspaceClient.Agent.Id, docInfoRef, hyperlinkInfoRef, left, workerErrorInfo, (IntPtr) 0);
 					ErrorHandler.HandleErrorInfo(!bSucceeded, workerErrorInfo);
 					bSucceeded = NativeMethods.WorkerSetHyperlinkBoundingBoxTop(_workspaceClient.Agent.Id, docInfoRef, hyperlinkInfoRef, top, workerErrorInfo, (IntPtr) 0);
