@@ -255,6 +255,10 @@ namespace Drarivan.Forms {
                     // from disposing the returned engine.
                     scanFix = newScanFix;
                     newScanFix = null;
+                } catch {
+                    // The slot goes back empty, so that a failed start does not leave the pool short.
+                    scanFixs.Push(null);
+                    throw;
                 } finally {
                     // Reached with a non-null value only if licensing threw, so a half-set-up
                     // engine is disposed instead of leaking.
@@ -313,6 +317,10 @@ namespace Drarivan.Forms {
 
                     smartZoneIcr = newSmartZoneIcr;
                     newSmartZoneIcr = null;
+                } catch {
+                    // The slot goes back empty, so that a failed start does not leave the pool short.
+                    smartZoneIcrs.Push(null);
+                    throw;
                 } finally {
                     if (newSmartZoneIcr != null) {
                         newSmartZoneIcr.Dispose();
@@ -369,6 +377,10 @@ namespace Drarivan.Forms {
 
                     smartZoneOcr = newSmartZoneOcr;
                     newSmartZoneOcr = null;
+                } catch {
+                    // The slot goes back empty, so that a failed start does not leave the pool short.
+                    smartZoneOcrs.Push(null);
+                    throw;
                 } finally {
                     if (newSmartZoneOcr != null) {
                         newSmartZoneOcr.Dispose();

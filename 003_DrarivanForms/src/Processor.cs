@@ -560,7 +560,7 @@ namespace Drarivan.Forms
             fieldStopWatch.Reset();
             var previousStopwatchTimestamp = Stopwatch.GetTimestamp();
 
-            foreach (var field in formDefinition.Fields)
+            foreach (Drarivan.FormDirectorSdk.Field field in formDefinition.Fields)
             {
                 fieldStopWatch.Start();
                 var fieldResult = fieldProcessor.ProcessField(field, formFixFormImage, formFixIdResult, formResult, OutputIntermediateFieldImages);

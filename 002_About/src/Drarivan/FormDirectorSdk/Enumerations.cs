@@ -16,7 +16,8 @@ namespace Drarivan.FormDirectorSdk
         /// </summary>
         Production,
         Development,
-        Detailed
+        Detailed,
+        Verbose = Detailed
     }
 
     [Obsolete("This enum is deprecated for FormDirector.")]
