@@ -2,6 +2,7 @@
 // compression, or from an image file decoded by libgdiplus), page thumbnails, and extracting the
 // images of a page (qpdf decodes what it can).
 #include "document.h"
+#include "gdiplus.h"
 
 #include <cmath>
 #include <cstring>
@@ -9,25 +10,16 @@
 #include <qpdf/QPDFPageObjectHelper.hh>
 #include <unistd.h>
 
-// libgdiplus, to decode image files.
-struct GpBitmap;
-struct GpRect { int X, Y, Width, Height; };
-// libgdiplus fills more than the Windows fields: room for them.
-struct GpBitmapData { unsigned Width, Height; int Stride; int PixelFormat; void *Scan0; uintptr_t Reserved; uint8_t libgdiplusFields[128]; };
+// libgdiplus, to decode image files, beside what gdiplus.h shares.
 struct GpGuid { uint32_t a; uint16_t b, c; uint8_t d[8]; };
 extern "C" {
 int GdipLoadImageFromFile(const char16_t *file, GpBitmap **image);
-int GdipDisposeImage(GpBitmap *image);
 int GdipGetImageWidth(GpBitmap *image, unsigned *width);
 int GdipGetImageHeight(GpBitmap *image, unsigned *height);
 int GdipGetImageHorizontalResolution(GpBitmap *image, float *resolution);
 int GdipGetImageVerticalResolution(GpBitmap *image, float *resolution);
 int GdipImageGetFrameCount(GpBitmap *image, const GpGuid *dimension, unsigned *count);
 int GdipImageSelectActiveFrame(GpBitmap *image, const GpGuid *dimension, unsigned index);
-int GdipBitmapLockBits(GpBitmap *bitmap, const GpRect *rect, unsigned flags, int format, GpBitmapData *data);
-int GdipBitmapUnlockBits(GpBitmap *bitmap, GpBitmapData *data);
-struct GdiplusStartupInput { unsigned version; void *debugCallback; int suppressBackgroundThread, suppressExternalCodecs; };
-int GdiplusStartup(uintptr_t *token, const GdiplusStartupInput *input, void *output);
 }
 enum { Format24bppRgb = 0x00021808 };
 static const GpGuid FrameDimensionPage = {0x7462dc86, 0x6180, 0x4c7e, {0x8e, 0x3f, 0xee, 0x73, 0x33, 0xa7, 0xa4, 0x83}};
@@ -251,13 +243,7 @@ static QPDFObjectHandle deviceSpace(int space)
 // Decodes an image file (a page of it for multi-page files) into 8-bit RGB rows.
 static Image decodeFile(QPDF &pdf, const std::string &path, int page, std::string &rgb)
 {
-    static bool started = false;
-    if (!started) {
-        uintptr_t token;
-        GdiplusStartupInput input = {1, nullptr, 0, 0};
-        GdiplusStartup(&token, &input, nullptr);
-        started = true;
-    }
+    startGdiplus();
     GpBitmap *bitmap = nullptr;
     std::u16string wide = toUtf16(path);
     if (GdipLoadImageFromFile(wide.c_str(), &bitmap) != 0 || !bitmap)

@@ -2,6 +2,7 @@
 // libgdiplus bitmap (Mono's HBITMAP, for a DIB section), a packed DIB in global memory, raw RGB or
 // 1-bit data, EPS, or is drawn on a libgdiplus graphics (Mono's HDC).
 #include "document.h"
+#include "gdiplus.h"
 
 #include <cmath>
 #include <cstring>
@@ -10,39 +11,17 @@
 #include <poppler-page-renderer.h>
 #include <poppler-page.h>
 
-// libgdiplus.
-struct GpBitmap;
+// libgdiplus, beside what gdiplus.h shares.
 struct GpGraphics;
-struct GpRect { int X, Y, Width, Height; };
-// libgdiplus fills more than the Windows fields (palette, properties, resolution, ...): room for them.
-struct GpBitmapData { unsigned Width, Height; int Stride; int PixelFormat; void *Scan0; uintptr_t Reserved; uint8_t libgdiplusFields[128]; };
 struct GpPalette { unsigned Flags, Count; uint32_t Entries[2]; };
 extern "C" {
 int GdipCreateBitmapFromScan0(int width, int height, int stride, int format, uint8_t *scan0, GpBitmap **bitmap);
-int GdipBitmapLockBits(GpBitmap *bitmap, const GpRect *rect, unsigned flags, int format, GpBitmapData *data);
-int GdipBitmapUnlockBits(GpBitmap *bitmap, GpBitmapData *data);
 int GdipSetImagePalette(GpBitmap *image, const GpPalette *palette);
 int GdipBitmapSetResolution(GpBitmap *bitmap, float x, float y);
-int GdipDisposeImage(GpBitmap *image);
 int GdipDrawImageRectRectI(GpGraphics *graphics, GpBitmap *image, int dx, int dy, int dw, int dh, int sx, int sy, int sw, int sh, int unit, void *attributes, void *callback, void *data);
 int GdipGetVisibleClipBoundsI(GpGraphics *graphics, GpRect *rect);
 int GdipGetDC(GpGraphics *graphics, void **hdc);
 int GdipReleaseDC(GpGraphics *graphics, void *hdc);
-struct GdiplusStartupInput { unsigned version; void *debugCallback; int suppressBackgroundThread, suppressExternalCodecs; };
-int GdiplusStartup(uintptr_t *token, const GdiplusStartupInput *input, void *output);
-}
-
-// libgdiplus makes bitmaps only once started; Mono starts it when System.Drawing is first used,
-// which may come after this worker's first bitmap.
-static void startGdiplus()
-{
-    static bool started = false;
-    if (!started) {
-        uintptr_t token;
-        GdiplusStartupInput input = {1, nullptr, 0, 0};
-        GdiplusStartup(&token, &input, nullptr);
-        started = true;
-    }
 }
 enum { Format1bpp = 0x00030101, Format32bppArgb = 0x0026200A, UnitPixel = 2 };
 
