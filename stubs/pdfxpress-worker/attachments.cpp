@@ -217,7 +217,7 @@ WORKER_API BOOL WorkerAddAttachment(int workspace, int docInfoRef, int ref, Erro
         if (a->name.empty())
             fail(SourceWorker, ParamOutOfRange, "an attachment needs a name");
         a->document = doc;
-        a->fileSpec = QPDFObjectHandle::newDictionary();
+        a->fileSpec = QPDFObjectHandle::parse("<< /Type /Filespec >>");
         store(*a);
     });
 }

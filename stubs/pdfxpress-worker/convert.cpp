@@ -1,6 +1,6 @@
 // PDF/A-1b conversion of the PDF worker stand-in, in its plainest form: an output intent with the
 // ICC profile given, XMP metadata declaring PDF/A-1b (with the document's title, author and dates),
-// and PDF 1.4 on save.
+// and PDF 1.4 with no object streams on save.
 #include "document.h"
 
 #include <ctime>
@@ -105,7 +105,7 @@ WORKER_API BOOL WorkerConvertDocument(int workspace, int *docInfoRef, int *ref, 
         metadata.getDict().replaceKey("/Type", QPDFObjectHandle::newName("/Metadata"));
         metadata.getDict().replaceKey("/Subtype", QPDFObjectHandle::newName("/XML"));
         root.replaceKey("/Metadata", metadata);
-        doc->minimumVersion = "1.4";
+        doc->version = "1.4";
         doc->edited();
     });
 }

@@ -277,19 +277,34 @@ WORKER_API BOOL WorkerSetCompressOptionsRemoveThumbnails(int workspace, int ref,
 }
 
 // Writes the document as the options ask: compressed streams and object streams, without
-// metadata or thumbnails, linearized.
-
+// metadata or thumbnails, linearized; a PDF/A document as its version, with no object streams.
+// What is left out of the file is put back in the open document once it is written.
 static std::string saveBytes(Document &doc, DocumentOptions &options, CompressOptions *compress)
 {
+    struct LeftOut {
+        std::vector<std::pair<QPDFObjectHandle, std::string>> keys;
+        std::vector<QPDFObjectHandle> values;
+        void take(QPDFObjectHandle owner, const std::string &key)
+        {
+            keys.emplace_back(owner, key);
+            values.push_back(owner.getKey(key));
+            owner.removeKey(key);
+        }
+        ~LeftOut()
+        {
+            for (size_t i = 0; i < keys.size(); i++)
+                if (!values[i].isNull())
+                    keys[i].first.replaceKey(keys[i].second, values[i]);
+        }
+    } leftOut;
     if (compress && options.compress) {
         if (compress->removeMetadata) {
-            doc.pdf->getTrailer().removeKey("/Info");
-            doc.pdf->getRoot().removeKey("/Metadata");
+            leftOut.take(doc.pdf->getTrailer(), "/Info");
+            leftOut.take(doc.pdf->getRoot(), "/Metadata");
         }
         if (compress->removeThumbnails)
             for (QPDFObjectHandle p : doc.pages())
-                p.removeKey("/Thumb");
-        doc.edited();
+                leftOut.take(p, "/Thumb");
     }
     QPDFWriter writer(*doc.pdf);
     writer.setOutputMemory();
@@ -298,8 +313,10 @@ static std::string saveBytes(Document &doc, DocumentOptions &options, CompressOp
         writer.setObjectStreamMode(qpdf_o_generate);
     }
     writer.setLinearization(options.linearize);
-    if (!doc.minimumVersion.empty())
-        writer.setMinimumPDFVersion(doc.minimumVersion);
+    if (!doc.version.empty()) {
+        writer.setObjectStreamMode(qpdf_o_disable);
+        writer.forcePDFVersion(doc.version);
+    }
     applySecurity(doc, writer);
     writer.write();
     std::shared_ptr<Buffer> buffer = writer.getBufferSharedPointer();
@@ -501,7 +518,8 @@ WORKER_API BOOL WorkerSetMovePageOptionsMoveToAfterPage(int workspace, int ref, 
     return guarded(workspace, "WorkerSetMovePageOptionsMoveToAfterPage", err, [&] { getObject<MovePagesOptions>(ref)->after = value; });
 }
 
-// Moves a page so that it follows the page "after" of the present order (-1: to the front).
+// Moves a page so that it follows the page "after" of the order without it (-1: to the front),
+// which puts it at index after + 1.
 WORKER_API BOOL WorkerMovePage(int workspace, int ref, ErrorInfo *err)
 {
     return guarded(workspace, "WorkerMovePage", err, [&] {
@@ -509,16 +527,13 @@ WORKER_API BOOL WorkerMovePage(int workspace, int ref, ErrorInfo *err)
         auto doc = documentFor(options->document);
         QPDFObjectHandle page = doc->page(options->page);
         int count = (int)doc->pages().size();
-        if (options->after < -1 || options->after >= count)
+        if (options->after < -1 || options->after >= count - 1)
             fail(SourceWorker, PageOutOfRange, "page " + std::to_string(options->after) + " is out of range");
-        if (options->after == options->page || options->after == options->page - 1)
-            return;
-        QPDFObjectHandle anchor = options->after >= 0 ? doc->page(options->after) : QPDFObjectHandle();
         doc->pdf->removePage(page);
         if (options->after < 0)
             doc->pdf->addPage(page, true);
         else
-            doc->pdf->addPageAt(page, false, anchor);
+            doc->pdf->addPageAt(page, false, doc->page(options->after));
         doc->edited();
     });
 }

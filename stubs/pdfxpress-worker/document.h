@@ -39,8 +39,8 @@ struct Document : Object {
     // RemoveSecurity, after which saves are plain.
     std::shared_ptr<SecuritySettings> newSecurity;
     bool securityRemoved = false;
-    // The least PDF version a save writes (PDF/A-1 needs 1.4).
-    std::string minimumVersion;
+    // The PDF version a save writes, when one is needed (PDF/A-1 needs 1.4).
+    std::string version;
 
     void edited() { revision++; }
     std::vector<QPDFObjectHandle> pages() { return pdf->getAllPages(); }

@@ -430,10 +430,11 @@ static std::string number(double value)
     return text;
 }
 
-// Places the image in the rectangle (x, y, width, height; origin at the page's bottom left): at
-// its own size (its pixels at its resolution, 72 dpi when it has none), stretched to the
-// rectangle, or shrunk or grown into it keeping its proportions, as the fit asks; centred unless a
-// gravity says otherwise; cut to the rectangle.
+// Places the image's clip (in pixels from its top left; a width or height of 0 runs to the image's
+// edge) in the rectangle (x, y, width, height; origin at the page's bottom left): at its own size
+// (its pixels at its resolution, 72 dpi when it has none), stretched to the rectangle, or shrunk or
+// grown into it keeping its proportions, as the fit asks; centred unless a gravity says otherwise;
+// cut to the rectangle.
 WORKER_API BOOL WorkerAddImage(int workspace, int pageRef, int placementRef, int dataRef, int manipRef, ErrorInfo *err)
 {
     return guarded(workspace, "WorkerAddImage", err, [&] {
@@ -446,8 +447,10 @@ WORKER_API BOOL WorkerAddImage(int workspace, int pageRef, int placementRef, int
         double xdpi = manip->xres > 0 ? manip->xres : image.xdpi > 0 ? image.xdpi : 72;
         double ydpi = manip->yres > 0 ? manip->yres : image.ydpi > 0 ? image.ydpi : 72;
         bool turned = manip->rotateLeft;
-        double naturalW = (turned ? image.height / ydpi : image.width / xdpi) * 72;
-        double naturalH = (turned ? image.width / xdpi : image.height / ydpi) * 72;
+        const int *k = manip->clip;
+        double clipW = k[2] > 0 ? k[2] : image.width - k[0], clipH = k[3] > 0 ? k[3] : image.height - k[1];
+        double naturalW = (turned ? clipH / ydpi : clipW / xdpi) * 72;
+        double naturalH = (turned ? clipW / xdpi : clipH / ydpi) * 72;
         const double *r = placement->rect;
         double w = naturalW, h = naturalH;
         int fit = placement->fit;
@@ -462,7 +465,7 @@ WORKER_API BOOL WorkerAddImage(int workspace, int pageRef, int placementRef, int
         double x = (fit & 8) ? r[0] : (fit & 0x20) ? r[0] + r[2] - w : r[0] + (r[2] - w) / 2;
         double y = (fit & 0x40) ? r[1] : (fit & 0x10) ? r[1] + r[3] - h : r[1] + (r[3] - h) / 2;
 
-        // The unit square of the image, turned and mirrored as asked, onto (x, y, w, h).
+        // The unit square of the clip, turned and mirrored as asked, onto (x, y, w, h).
         double a = w, b = 0, c = 0, d = h, e = x, f = y;
         if (turned) {
             a = 0;
@@ -493,7 +496,8 @@ WORKER_API BOOL WorkerAddImage(int workspace, int pageRef, int placementRef, int
         std::string name = resources.getUniqueResourceName("/Img", suffix);
         resources.getKey("/XObject").replaceKey(name, stream);
         std::string content = "Q\nq " + number(r[0]) + " " + number(r[1]) + " " + number(r[2]) + " " + number(r[3]) + " re W n " + number(a) + " " + number(b) + " " +
-                              number(c) + " " + number(d) + " " + number(e) + " " + number(f) + " cm " + name + " Do Q\n";
+                              number(c) + " " + number(d) + " " + number(e) + " " + number(f) + " cm 0 0 1 1 re W n " + number(image.width / clipW) + " 0 0 " +
+                              number(image.height / clipH) + " " + number(-k[0] / clipW) + " " + number((k[1] + clipH - image.height) / clipH) + " cm " + name + " Do Q\n";
         QPDFPageObjectHelper helper(page->object());
         helper.addPageContents(QPDFObjectHandle::newStream(&pdf, "q\n"), true);
         helper.addPageContents(QPDFObjectHandle::newStream(&pdf, content), false);

@@ -411,9 +411,18 @@ WORKER_API BOOL WorkerRenderToDeviceContext(int workspace, int pageRef, int opti
         auto page = getObject<Page>(pageRef);
         if (!options->graphics)
             fail(SourceWorker, ParamOutOfRange, "no device context");
+        // The HDC is the graphics itself, which libgdiplus keeps busy while the HDC is out: it is
+        // handed back while the visible area is read and the page drawn, and taken again for the
+        // caller however this ends.
+        void *hdc = options->graphics;
+        GdipReleaseDC(options->graphics, hdc);
+        struct Retake {
+            GpGraphics *graphics;
+            ~Retake() { void *hdc; GdipGetDC(graphics, &hdc); }
+        } retake = {options->graphics};
         GpRect dest = {options->destination[0], options->destination[1], options->destination[2], options->destination[3]};
-        if (dest.Width <= 0 || dest.Height <= 0)
-            GdipGetVisibleClipBoundsI(options->graphics, &dest);
+        if ((dest.Width <= 0 || dest.Height <= 0) && GdipGetVisibleClipBoundsI(options->graphics, &dest) != 0)
+            fail(SourceLibrary, 1, "the visible area of the device context cannot be read");
         int quarter = (((int)lround(options->rotate / 90)) % 4 + 4) % 4;
         double xres = options->xres, yres = options->yres;
         if (xres <= 0 || yres <= 0) {
@@ -434,12 +443,7 @@ WORKER_API BOOL WorkerRenderToDeviceContext(int workspace, int pageRef, int opti
         GpBitmap *bitmap = toBitmap(r, false, xres, yres);
         int sx = (int)lround(options->location[0]), sy = (int)lround(options->location[1]);
         int w = std::min(dest.Width, r.width - sx), h = std::min(dest.Height, r.height - sy);
-        // The HDC is the graphics itself, which libgdiplus keeps busy while the HDC is out: it is
-        // handed back for the drawing and taken again for the caller.
-        void *hdc = options->graphics;
-        GdipReleaseDC(options->graphics, hdc);
         int status = w > 0 && h > 0 ? GdipDrawImageRectRectI(options->graphics, bitmap, dest.X, dest.Y, w, h, sx, sy, w, h, UnitPixel, nullptr, nullptr, nullptr) : 0;
-        GdipGetDC(options->graphics, &hdc);
         GdipDisposeImage(bitmap);
         if (status != 0)
             fail(SourceLibrary, 1, "the page cannot be drawn on the device context");

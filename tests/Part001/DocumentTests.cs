@@ -118,7 +118,7 @@ namespace Drarivan.Tests.Part001
                 Assert.Equal(300, turned.MediaHeight);
                 Assert.Equal(300, doc.GetInfo(1, PdfCoordinateSystem.RawMediaBox).MediaWidth);
 
-                doc.MovePage(1, 3);
+                doc.MovePage(1, 2);
                 Assert.Equal(300, doc.GetInfo(2).MediaWidth);
                 doc.MovePage(2, 0);
                 Assert.Equal(300, doc.GetInfo(0).MediaWidth);
@@ -178,16 +178,18 @@ namespace Drarivan.Tests.Part001
                 byte[] eps = doc.RenderPageToEps(0, new RenderEpsOptions());
                 Assert.StartsWith("%!PS-Adobe-3.0 EPSF-3.0\n%%BoundingBox: 0 0 612 792", Encoding.ASCII.GetString(eps, 0, 60));
 
-                using (var target = new Bitmap(306, 396))
-                {
-                    using (Graphics g = Graphics.FromImage(target))
+                // With no destination the page fills the visible area.
+                foreach (var options in new[] { new RenderDcOptions { Destination = new Rectangle(0, 0, 306, 396) }, new RenderDcOptions() })
+                    using (var target = new Bitmap(306, 396))
                     {
-                        g.Clear(Color.White);
-                        doc.RenderPageToDeviceContext(0, g, new RenderDcOptions { Destination = new Rectangle(0, 0, 306, 396) });
+                        using (Graphics g = Graphics.FromImage(target))
+                        {
+                            g.Clear(Color.White);
+                            doc.RenderPageToDeviceContext(0, g, options);
+                        }
+                        Assert.True(IsDark(target.GetPixel(100, 71)));
+                        Assert.False(IsDark(target.GetPixel(25, 71)));
                     }
-                    Assert.True(IsDark(target.GetPixel(100, 71)));
-                    Assert.False(IsDark(target.GetPixel(25, 71)));
-                }
             }
         }
 
@@ -208,6 +210,18 @@ namespace Drarivan.Tests.Part001
                 Assert.Equal(1, Marshal.ReadInt16(GlobalLock(new IntPtr(dib)), 14));
                 GlobalUnlock(new IntPtr(dib));
                 GlobalFree(new IntPtr(dib));
+
+                using (var director = new Drarivan.FormDirectorSdk.FormDirector())
+                using (var template = new Drarivan.FormDirectorSdk.TemplateImage(director))
+                {
+                    doc.CopyPageTo(template, 0, new RenderOptions { ResolutionX = 72, ResolutionY = 72 });
+                    using (Bitmap copied = template.Bitmap)
+                    {
+                        Assert.Equal(new Size(612, 792), copied.Size);
+                        Assert.True(IsDark(copied.GetPixel(200, 142)));
+                        Assert.False(IsDark(copied.GetPixel(50, 142)));
+                    }
+                }
             }
         }
 
@@ -252,6 +266,9 @@ namespace Drarivan.Tests.Part001
                 meta.Author = "Zoë";
                 Assert.Equal("Zoë", meta.Author);
                 Assert.Equal(2, meta.ItemCount);
+                byte[] stripped = doc.SaveToBuffer(new SaveOptions { Compress = true, CompressOptions = new CompressOptions { RemoveMetadata = true } });
+                using (var without = new Document(pdfx, new OpenOptions(), stripped))
+                    Assert.Equal(0, without.DocumentMetadata.ItemCount);
                 doc.Save(new SaveOptions { Filename = path });
             }
             using (var doc = new Document(pdfx, path))

@@ -77,6 +77,18 @@ namespace Drarivan.Tests.Part001
                 Assert.Equal(Color.FromArgb(255, 0, 0), Pixel(doc, 150, 142));
                 Assert.Equal(Color.FromArgb(255, 255, 255), Pixel(doc, 250, 142));
 
+                // Clipped to its red left half, the image's blue right half is not placed.
+                ImageDataInfo halves = RawRed();
+                for (int y = 0; y < 10; y++)
+                    for (int x = 5; x < 10; x++)
+                    {
+                        halves.ImageData[y * 30 + x * 3] = 0;
+                        halves.ImageData[y * 30 + x * 3 + 2] = 255;
+                    }
+                halves.ClipWidth = 5;
+                doc.AddImage(0, 100, 450, 100, 100, ImageFitSettings.Stretch, halves);
+                Assert.Equal(Color.FromArgb(255, 0, 0), Pixel(doc, 190, 792 - 500));
+
                 var palette = new ImageDataInfo
                 {
                     DataFormat = ImageDataFormat.Raw, ColorSpace = ImageColorSpace.Palette, BitsPerComponent = 8, Width = 4, Height = 4, RawStride = 4,
@@ -194,10 +206,11 @@ namespace Drarivan.Tests.Part001
             {
                 doc.DocumentMetadata.Title = "Archive";
                 doc.ConvertToPdfA(new ConvertOptions { IccProfileData = IccProfile() });
-                doc.Save(new SaveOptions { Filename = path });
+                doc.Save(new SaveOptions { Filename = path, Compress = true });
             }
             string bytes = Encoding.ASCII.GetString(File.ReadAllBytes(path));
             Assert.StartsWith("%PDF-1.4", bytes);
+            Assert.DoesNotContain("/ObjStm", bytes);
             Assert.Contains("/GTS_PDFA1", bytes);
             Assert.Contains("<pdfaid:part>1</pdfaid:part><pdfaid:conformance>B</pdfaid:conformance>", bytes);
             Assert.Contains(">Archive<", bytes);

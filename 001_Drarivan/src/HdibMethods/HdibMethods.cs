@@ -65,7 +65,7 @@ namespace Drarivan.HdibMethods
 			object[] fromHdibParams = { toHdibInfo.Method.Invoke(source, toHdibParams), 
 										  fromHdibInfo.TransferInternalEnumValue };
 
-			fromHdibInfo.Method.Invoke(target, fromHdibParams);
+			InvokeFreeingOnFailure(fromHdibInfo.Method, target, fromHdibParams);
 		}
 
 		/// <summary>
@@ -119,7 +119,24 @@ namespace Drarivan.HdibMethods
 			object[] fromHdibParams = { toHdibInfo.Method.Invoke(source, toHdibParams), 
 										  fromHdibInfo.TransferInternalEnumValue };
 
-			fromHdibInfo.Method.Invoke(target, fromHdibParams);
+			InvokeFreeingOnFailure(fromHdibInfo.Method, target, fromHdibParams);
+		}
+
+		/// <summary>
+		/// Hands the HDIB in parameters[0] to the target's FromHdib method; if the target does not
+		/// take it, the HDIB is freed here so that it is not left behind.
+		/// </summary>
+		private static void InvokeFreeingOnFailure(System.Reflection.MethodInfo method, object target, object[] parameters)
+		{
+			try
+			{
+				method.Invoke(target, parameters);
+			}
+			catch
+			{
+				GlobalFree((IntPtr)parameters[0]);
+				throw;
+			}
 		}
 
 		/// <summary>
@@ -221,8 +238,8 @@ namespace Drarivan.HdibMethods
 								if (method.IsPublic)
 								{
 									info.Method = method;
-									info.CreateCopyEnumValue = ExpectedPublicFromHdibMethods.CreateCopy;
-									info.TransferInternalEnumValue = ExpectedPublicFromHdibMethods.TransferInternal;
+									info.CreateCopyEnumValue = Enum.ToObject(parms[1].ParameterType, ExpectedPublicFromHdibMethods.CreateCopy);
+									info.TransferInternalEnumValue = Enum.ToObject(parms[1].ParameterType, ExpectedPublicFromHdibMethods.TransferInternal);
 									return info;
 								}
 								else
@@ -233,8 +250,8 @@ namespace Drarivan.HdibMethods
 									if (info.Method == null)
 									{
 										info.Method = method;
-										info.CreateCopyEnumValue = ExpectedPrivateFromHdibMethods.CreateCopy;
-										info.TransferInternalEnumValue = ExpectedPrivateFromHdibMethods.TransferInternal;
+										info.CreateCopyEnumValue = Enum.ToObject(parms[1].ParameterType, ExpectedPrivateFromHdibMethods.CreateCopy);
+										info.TransferInternalEnumValue = Enum.ToObject(parms[1].ParameterType, ExpectedPrivateFromHdibMethods.TransferInternal);
 									}
 									else
 									{
@@ -289,8 +306,8 @@ namespace Drarivan.HdibMethods
 								if (method.IsPublic)
 								{
 									info.Method = method;
-									info.ReturnDuplicateEnumValue = ExpectedPublicToHdibMethods.ReturnDuplicate;
-									info.TransferInternalEnumValue = ExpectedPublicToHdibMethods.TransferInternal;
+									info.ReturnDuplicateEnumValue = Enum.ToObject(parms[0].ParameterType, ExpectedPublicToHdibMethods.ReturnDuplicate);
+									info.TransferInternalEnumValue = Enum.ToObject(parms[0].ParameterType, ExpectedPublicToHdibMethods.TransferInternal);
 									return info;
 								}
 								else
@@ -298,8 +315,8 @@ namespace Drarivan.HdibMethods
 									if (info.Method == null)
 									{
 										info.Method = method;
-										info.ReturnDuplicateEnumValue = ExpectedPrivateToHdibMethods.ReturnDuplicate;
-										info.TransferInternalEnumValue = ExpectedPrivateToHdibMethods.TransferInternal;
+										info.ReturnDuplicateEnumValue = Enum.ToObject(parms[0].ParameterType, ExpectedPrivateToHdibMethods.ReturnDuplicate);
+										info.TransferInternalEnumValue = Enum.ToObject(parms[0].ParameterType, ExpectedPrivateToHdibMethods.TransferInternal);
 									}
 									else
 									{
