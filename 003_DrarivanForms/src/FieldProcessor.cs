@@ -382,11 +382,11 @@ namespace Drarivan.Forms
                                                     ref newFieldResult);
                                 else
                                 {
-                                    // This overwrites the FTCP operation's content with the ICR
-                                    // default stream, changing the field definition for later use
-                                    // of this DataItem.
-                                    dataItem.Content = ComponentManager.SmartZoneIcrDefaultStream;
-                                    ProcessIcrField(dataItem,
+                                    // The default stream goes in a data item of its own, so the
+                                    // FTCP operation is left as it is.
+                                    var defaultOperation = new DataItem();
+                                    defaultOperation.Content = ComponentManager.SmartZoneIcrDefaultStream;
+                                    ProcessIcrField(defaultOperation,
                                                     fieldImage,
                                                     ref newFieldResult);
                                 }
@@ -405,8 +405,9 @@ namespace Drarivan.Forms
                                                     ref newFieldResult);
                                 else
                                 {
-                                    dataItem.Content = ComponentManager.SmartZoneOcrDefaultStream;
-                                    ProcessOcrField(dataItem,
+                                    var defaultOperation = new DataItem();
+                                    defaultOperation.Content = ComponentManager.SmartZoneOcrDefaultStream;
+                                    ProcessOcrField(defaultOperation,
                                                     fieldImage,
                                                     ref newFieldResult);
                                 }

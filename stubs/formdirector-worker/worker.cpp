@@ -297,6 +297,13 @@ struct Raster {
         stride = ((w * bpp + 31) / 32) * 4;
         bits.assign((size_t)stride * h, 0);
     }
+
+    // An image that carries no resolution is taken at 96 dpi, as a new bitmap is on Windows.
+    void resolution(float x, float y)
+    {
+        xdpi = x > 0 ? x : 96;
+        ydpi = y > 0 ? y : 96;
+    }
 };
 
 static int checkBpp(int bpp)
@@ -349,8 +356,7 @@ static Raster fromDib(const uint8_t *dib, size_t size)
         throw UnsupportedImageFormat;
     Raster r;
     r.allocate(width, height < 0 ? -height : height, checkBpp(bpp));
-    r.xdpi = xppm * 0.0254f;
-    r.ydpi = yppm * 0.0254f;
+    r.resolution(xppm * 0.0254f, yppm * 0.0254f);
     size_t colors = bpp <= 8 ? (used ? used : 1u << bpp) : 0;
     size_t rows = headerSize + colors * 4 + (compression == 3 ? 12 : 0);
     if (rows + r.bits.size() > size)
@@ -490,6 +496,7 @@ static Raster fromBitmap(GpBitmap *bitmap)
     r.allocate((int)width, (int)height, bpp);
     GdipGetImageHorizontalResolution(bitmap, &r.xdpi);
     GdipGetImageVerticalResolution(bitmap, &r.ydpi);
+    r.resolution(r.xdpi, r.ydpi);
     GpRect rect = {0, 0, (int)width, (int)height};
     GpBitmapData data;
     if (GdipBitmapLockBits(bitmap, &rect, 1, gdiplusFormat(bpp), &data) != 0)
@@ -523,8 +530,7 @@ static Raster fromPageInfo(const PageInfo *info, const uint32_t *palette)
         throw ImageNull;
     Raster r;
     r.allocate(info->width, info->height, checkBpp(info->bpp));
-    r.xdpi = info->xdpi;
-    r.ydpi = info->ydpi;
+    r.resolution(info->xdpi, info->ydpi);
     for (int y = 0; y < r.height; y++)
         memcpy(&r.bits[(size_t)y * r.stride], info->scan0 + (size_t)y * info->stride, std::min(r.stride, std::abs(info->stride)));
     if (palette)

@@ -223,6 +223,14 @@ namespace Drarivan.Tests.Part002
                     using (Bitmap clip = clipped.Bitmap)
                         AssertSamePixels(picture, clip, 7, 3);
                 }
+                // A new bitmap carries no resolution under Mono: it is taken at 96 dpi, as on Windows.
+                using (var fresh = new TemplateImage(director))
+                {
+                    fresh.Bitmap = new Bitmap(60, 30);
+                    using (Bitmap back = fresh.Bitmap)
+                    using (Bitmap clip = field.ClipBitmap(director, back))
+                        Assert.Equal(96f, clip.HorizontalResolution);
+                }
             }
         }
 

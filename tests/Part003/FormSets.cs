@@ -80,8 +80,11 @@ namespace Drarivan.Tests.Part003
             return BitonalPicture(g => { });
         }
 
-        /// <summary>The application filled in (the first box ticked, a name printed), shifted by (9, 6).</summary>
-        public static Bitmap FilledApplication(bool bitonal = true)
+        /// <summary>
+        /// The application filled in (the first box ticked, a name printed, or joined by a stroke as
+        /// handwriting is), shifted by (9, 6).
+        /// </summary>
+        public static Bitmap FilledApplication(bool bitonal = true, bool joined = false)
         {
             Action<Graphics> draw = g =>
             {
@@ -94,6 +97,9 @@ namespace Drarivan.Tests.Part003
                 }
                 using (var font = new Font(FontFamily.GenericSansSerif, 32))
                     g.DrawString("SMITH", font, Brushes.Black, NameBox.Left + 20, NameBox.Top + 15);
+                if (joined)
+                    using (var pen = new Pen(Color.Black, 4))
+                        g.DrawLine(pen, NameBox.Left + 20, NameBox.Top + 40, NameBox.Right - 20, NameBox.Top + 40);
             };
             if (bitonal)
                 return BitonalPicture(draw);

@@ -116,6 +116,21 @@ namespace Drarivan.Tests.Part003
         }
 
         [Fact]
+        public void ClassifyingHandwritingLeavesTheFieldForTheNextImage()
+        {
+            string path = Write(folder, null, NewField("Kind", NameBox, "FTCP", "FormFix/FieldTypeClassificationProcessor", ""));
+            using (var processor = new Processor(path, new LicenseKeychain()))
+            using (Bitmap filled = FilledApplication(true, true))
+                for (int i = 0; i < 2; i++)
+                    using (FormResult result = processor.ProcessImage(filled))
+                    {
+                        FieldResult kind = ResultOf(result, "Kind");
+                        Assert.Null(kind.FieldException);
+                        Assert.Equal(Drarivan.Forms.FieldType.Text, ((FieldTypeResult)((object[])kind.Result)[0]).FieldType);
+                    }
+        }
+
+        [Fact]
         public void ParallelProcessingGivesTheSameFieldResults()
         {
             using (var processor = new Processor(Write(folder), new LicenseKeychain()))

@@ -24,7 +24,12 @@ namespace Drarivan.Tests.Part004
             Assert.False(set.Contains('a'));
             Assert.True(set.Contains('b'));
 
-            Assert.Equal(CharacterSet.UpperCase, new CharacterSet(CharacterSet.UpperCase));
+            var several = new CharacterSet();
+            several.SetMultipleLanguages(new[] { Language.English, Language.German });
+            several.Add("xyz");
+            var copy = new CharacterSet(several);
+            Assert.True(copy.Contains('x'));
+            Assert.Equal(several, copy);
             set.Language = Language.German;
             Assert.Equal(new[] { Language.German }, set.GetMultipleLanguages());
         }

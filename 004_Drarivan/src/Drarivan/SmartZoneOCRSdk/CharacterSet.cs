@@ -166,8 +166,10 @@ namespace Drarivan.SmartZoneOCRSdk
 		public CharacterSet(CharacterSet charSet)
 		{
 			// Copies from another set's fields without taking its lock, and shares its language
-			// list reference.
+			// list reference. The characters are taken as they are: a set of several languages
+			// does not rebuild them from the ones given.
 			ApplyKindAndLanguages(charSet.m_EnumValue, charSet.m_Languages, charSet.m_Charset);
+			m_Charset = charSet.m_Charset;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
