@@ -103,6 +103,70 @@ namespace Drarivan.FormFixSdk
     }
 
     /// <summary>
+    /// The pixel reading and writing the stand-ins share, as grey levels (0 black, 255 white) row
+    /// by row.
+    /// </summary>
+    internal static class Pixels
+    {
+        internal static byte[] GreyLevels(Bitmap bitmap)
+        {
+            int width = bitmap.Width, height = bitmap.Height;
+            var grey = new byte[width * height];
+            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            try
+            {
+                var row = new byte[width * 4];
+                for (int y = 0; y < height; y++)
+                {
+                    Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, row.Length);
+                    for (int x = 0; x < width; x++)
+                        grey[y * width + x] = (byte)((299 * row[x * 4 + 2] + 587 * row[x * 4 + 1] + 114 * row[x * 4]) / 1000);
+                }
+            }
+            finally
+            {
+                bitmap.UnlockBits(data);
+            }
+            return grey;
+        }
+
+        /// <summary>
+        /// A new bitmap of the grey levels: 1-bit (white from level 128 up) when bitonal, else 24-bit
+        /// grey; with the resolution when one is given.
+        /// </summary>
+        internal static Bitmap ToBitmap(int width, int height, byte[] grey, bool bitonal, float xResolution, float yResolution)
+        {
+            PixelFormat format = bitonal ? PixelFormat.Format1bppIndexed : PixelFormat.Format24bppRgb;
+            var bitmap = new Bitmap(width, height, format);
+            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, format);
+            try
+            {
+                var row = new byte[data.Stride];
+                for (int y = 0; y < height; y++)
+                {
+                    Array.Clear(row, 0, row.Length);
+                    for (int x = 0; x < width; x++)
+                    {
+                        byte v = grey[y * width + x];
+                        if (bitonal && v >= 128)
+                            row[x / 8] |= (byte)(0x80 >> (x % 8));
+                        else if (!bitonal)
+                            row[x * 3] = row[x * 3 + 1] = row[x * 3 + 2] = v;
+                    }
+                    Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
+                }
+            }
+            finally
+            {
+                bitmap.UnlockBits(data);
+            }
+            if (xResolution > 0 && yResolution > 0)
+                bitmap.SetResolution(xResolution, yResolution);
+            return bitmap;
+        }
+    }
+
+    /// <summary>
     /// A bitonal image: its own copy of the pixels (true for black) and resolution. It is never
     /// changed after it is made, so several threads may read it at once.
     /// </summary>
@@ -143,24 +207,11 @@ namespace Drarivan.FormFixSdk
         {
             if (bitmap == null)
                 throw new ArgumentNullException("bitmap");
-            int width = bitmap.Width, height = bitmap.Height;
-            var black = new bool[width * height];
-            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-            try
-            {
-                var row = new byte[width * 4];
-                for (int y = 0; y < height; y++)
-                {
-                    Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, row.Length);
-                    for (int x = 0; x < width; x++)
-                        black[y * width + x] = 299 * row[x * 4 + 2] + 587 * row[x * 4 + 1] + 114 * row[x * 4] < 128000;
-                }
-            }
-            finally
-            {
-                bitmap.UnlockBits(data);
-            }
-            return new FormImage(width, height, bitmap.HorizontalResolution, bitmap.VerticalResolution, black);
+            byte[] grey = Pixels.GreyLevels(bitmap);
+            var black = new bool[grey.Length];
+            for (int i = 0; i < grey.Length; i++)
+                black[i] = grey[i] < 128;
+            return new FormImage(bitmap.Width, bitmap.Height, bitmap.HorizontalResolution, bitmap.VerticalResolution, black);
         }
 
         [DllImport("kernel32.dll")]
@@ -230,27 +281,10 @@ namespace Drarivan.FormFixSdk
         /// </summary>
         public Bitmap ToBitmap(bool withResolution)
         {
-            var bitmap = new Bitmap(Width, Height, PixelFormat.Format1bppIndexed);
-            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat.Format1bppIndexed);
-            try
-            {
-                var row = new byte[data.Stride];
-                for (int y = 0; y < Height; y++)
-                {
-                    Array.Clear(row, 0, row.Length);
-                    for (int x = 0; x < Width; x++)
-                        if (!Black[y * Width + x])
-                            row[x / 8] |= (byte)(0x80 >> (x % 8));
-                    Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
-                }
-            }
-            finally
-            {
-                bitmap.UnlockBits(data);
-            }
-            if (withResolution && XResolution > 0 && YResolution > 0)
-                bitmap.SetResolution(XResolution, YResolution);
-            return bitmap;
+            var grey = new byte[Black.Length];
+            for (int i = 0; i < grey.Length; i++)
+                grey[i] = Black[i] ? (byte)0 : (byte)255;
+            return Pixels.ToBitmap(Width, Height, grey, true, withResolution ? XResolution : 0, withResolution ? YResolution : 0);
         }
 
         /// <summary>

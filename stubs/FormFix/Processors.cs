@@ -23,14 +23,12 @@ namespace Drarivan.FormFixSdk
     }
 
     /// <summary>
-    /// Cuts a field out of a page in the template's geometry and takes the template's ink away,
-    /// so that only what was filled in remains. Settings: empty (the template ink and the pixel
-    /// around it) or "Exact" (the template ink only).
+    /// Cuts a field out of a page in the template's geometry and takes the template's ink, and the
+    /// pixel around it, away, so that only what was filled in remains. Settings: empty.
     /// </summary>
     public class DropOutProcessor : IDisposable
     {
         private readonly FormFix formFix;
-        private int margin;
 
         public DropOutProcessor(FormFix formFix)
         {
@@ -41,11 +39,7 @@ namespace Drarivan.FormFixSdk
 
         public void ReadFromStream(string settings)
         {
-            if (string.IsNullOrEmpty(settings))
-                margin = 1;
-            else if (settings == "Exact")
-                margin = 0;
-            else
+            if (!string.IsNullOrEmpty(settings))
                 throw new FormFixException(FormFixExceptionErrorNumber.InvalidSettings, "Unknown drop-out settings: " + settings);
         }
 
@@ -66,8 +60,8 @@ namespace Drarivan.FormFixSdk
                     if (!registration.PageIsBlackAt(page, tx, ty))
                         continue;
                     bool templateInk = false;
-                    for (int dy = -margin; dy <= margin && !templateInk; dy++)
-                        for (int dx = -margin; dx <= margin && !templateInk; dx++)
+                    for (int dy = -1; dy <= 1 && !templateInk; dy++)
+                        for (int dx = -1; dx <= 1 && !templateInk; dx++)
                             templateInk = template.IsBlack(tx + dx, ty + dy);
                     black[y * area.Width + x] = !templateInk;
                 }

@@ -1,14 +1,11 @@
 // Stand-in for the ScanFix image enhancement component, compiled into Drarivan.FormsAPI.Net with
-// only the members the Forms code calls. It applies its enhancement list in order: Binarize (to a
-// 1-bit image, at a threshold of 0-255, 128 by default) and Despeckle (takes away black pixels with
-// no black neighbour). It is never licensed: the key setters are accepted and change nothing, and
+// only the members the Forms code calls. It applies the enhancement it is given: Binarize (to a
+// 1-bit image, at grey level 128) or Despeckle (takes away black pixels with no black neighbour). It is never licensed: the key setters are accepted and change nothing, and
 // it writes one trial notice line to standard error when created.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.Runtime.InteropServices;
-using System.Xml;
 using Drarivan.FormFixSdk;
 
 namespace Drarivan.ScanFixXpressSdk
@@ -61,46 +58,19 @@ namespace Drarivan.ScanFixXpressSdk
     }
 
     /// <summary>
-    /// The enhancement list: the plain XML of this stand-in
-    /// (&lt;Enhancements&gt;&lt;Binarize Threshold="128"/&gt;&lt;Despeckle/&gt;&lt;/Enhancements&gt;), one enhancement's
-    /// name, or empty for Binarize.
+    /// The enhancement list: one enhancement's name, or empty for Binarize.
     /// </summary>
     public class Enhancements
     {
-        internal readonly List<KeyValuePair<string, int>> Steps = new List<KeyValuePair<string, int>>();
+        internal readonly List<string> Steps = new List<string>();
 
         public void ReadFromStream(string enhancements, ScanFix scanFix)
         {
             Steps.Clear();
-            if (string.IsNullOrEmpty(enhancements))
-                Add("Binarize", null);
-            else if (!enhancements.TrimStart().StartsWith("<"))
-                Add(enhancements, null);
-            else
-            {
-                var document = new XmlDocument();
-                try
-                {
-                    document.LoadXml(enhancements);
-                }
-                catch (XmlException e)
-                {
-                    throw new ScanFixException(ScanFixExceptionErrorNumber.InvalidEnhancements, "The enhancements cannot be read: " + e.Message);
-                }
-                foreach (XmlNode node in document.DocumentElement.ChildNodes)
-                    if (node is XmlElement)
-                        Add(node.Name, ((XmlElement)node).GetAttribute("Threshold"));
-            }
-        }
-
-        private void Add(string name, string threshold)
-        {
-            int value = 128;
+            string name = string.IsNullOrEmpty(enhancements) ? "Binarize" : enhancements;
             if (name != "Binarize" && name != "Despeckle")
                 throw new ScanFixException(ScanFixExceptionErrorNumber.InvalidEnhancements, "Unknown enhancement: " + name);
-            if (!string.IsNullOrEmpty(threshold) && (!int.TryParse(threshold, out value) || value < 0 || value > 255))
-                throw new ScanFixException(ScanFixExceptionErrorNumber.InvalidEnhancements, "The threshold must be from 0 to 255.");
-            Steps.Add(new KeyValuePair<string, int>(name, value));
+            Steps.Add(name);
         }
     }
 
@@ -130,22 +100,7 @@ namespace Drarivan.ScanFixXpressSdk
             height = bitmap.Height;
             xResolution = bitmap.HorizontalResolution;
             yResolution = bitmap.VerticalResolution;
-            grey = new byte[width * height];
-            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-            try
-            {
-                var row = new byte[width * 4];
-                for (int y = 0; y < height; y++)
-                {
-                    Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, row.Length);
-                    for (int x = 0; x < width; x++)
-                        grey[y * width + x] = (byte)((299 * row[x * 4 + 2] + 587 * row[x * 4 + 1] + 114 * row[x * 4]) / 1000);
-                }
-            }
-            finally
-            {
-                bitmap.UnlockBits(data);
-            }
+            grey = Pixels.GreyLevels(bitmap);
             bitonal = bitmap.PixelFormat == PixelFormat.Format1bppIndexed;
         }
 
@@ -153,12 +108,12 @@ namespace Drarivan.ScanFixXpressSdk
         {
             if (grey == null)
                 throw new ScanFixException(ScanFixExceptionErrorNumber.NoImage, "No image has been given.");
-            foreach (KeyValuePair<string, int> step in enhancements.Steps)
+            foreach (string step in enhancements.Steps)
             {
-                if (step.Key == "Binarize")
+                if (step == "Binarize")
                 {
                     for (int i = 0; i < grey.Length; i++)
-                        grey[i] = grey[i] < step.Value ? (byte)0 : (byte)255;
+                        grey[i] = grey[i] < 128 ? (byte)0 : (byte)255;
                     bitonal = true;
                 }
                 else
@@ -181,7 +136,7 @@ namespace Drarivan.ScanFixXpressSdk
                         }
                     grey = result;
                 }
-                DebugLog.Write(Debug, DebugLogFile, "ScanFix: " + step.Key);
+                DebugLog.Write(Debug, DebugLogFile, "ScanFix: " + step);
             }
         }
 
@@ -192,33 +147,7 @@ namespace Drarivan.ScanFixXpressSdk
         {
             if (grey == null)
                 throw new ScanFixException(ScanFixExceptionErrorNumber.NoImage, "No image has been given.");
-            PixelFormat format = bitonal ? PixelFormat.Format1bppIndexed : PixelFormat.Format24bppRgb;
-            var bitmap = new Bitmap(width, height, format);
-            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, format);
-            try
-            {
-                var row = new byte[data.Stride];
-                for (int y = 0; y < height; y++)
-                {
-                    Array.Clear(row, 0, row.Length);
-                    for (int x = 0; x < width; x++)
-                    {
-                        byte v = grey[y * width + x];
-                        if (bitonal && v >= 128)
-                            row[x / 8] |= (byte)(0x80 >> (x % 8));
-                        else if (!bitonal)
-                            row[x * 3] = row[x * 3 + 1] = row[x * 3 + 2] = v;
-                    }
-                    Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
-                }
-            }
-            finally
-            {
-                bitmap.UnlockBits(data);
-            }
-            if (xResolution > 0 && yResolution > 0)
-                bitmap.SetResolution(xResolution, yResolution);
-            return bitmap;
+            return Pixels.ToBitmap(width, height, grey, bitonal, xResolution, yResolution);
         }
 
         public void Dispose()

@@ -1,7 +1,7 @@
 // Stand-in for the SmartZone ICR component, compiled into Drarivan.FormsAPI.Net with only the
 // members the Forms code calls. It hands the field image to Debian's tesseract and returns the text
 // read with its confidence. Its settings are the SmartZoneICR XML (the area, the minimum character
-// confidence, the rejection character, the known character set) or empty for the defaults. It is
+// confidence, the rejection character) or empty for the defaults. It is
 // never licensed: the key setters are accepted and change nothing, and it writes one trial notice
 // line to standard error when created.
 using System;
@@ -73,8 +73,6 @@ namespace Drarivan.SmartZoneICRSdk
         internal Rectangle Area;
         internal int MinimumConfidence;
         internal char Rejection = '~';
-        internal string Whitelist;
-        internal bool MultipleLines = true;
 
         public SmartZoneICR()
         {
@@ -94,8 +92,6 @@ namespace Drarivan.SmartZoneICRSdk
             Area = Rectangle.Empty;
             MinimumConfidence = 0;
             Rejection = '~';
-            Whitelist = null;
-            MultipleLines = true;
             if (string.IsNullOrEmpty(settings))
                 return;
             var document = new XmlDocument();
@@ -120,21 +116,6 @@ namespace Drarivan.SmartZoneICRSdk
                     if (rejection.Length > 0)
                         Rejection = rejection[0];
                 }
-                else if (element.Name == "CharacterSet")
-                {
-                    // The known sets: 1 lower case, 2 upper case, 3 letters, 4 digits, 7 letters
-                    // and digits; 255 (all) and the others leave the characters open.
-                    switch (Number(element, "KnownSet"))
-                    {
-                        case 1: Whitelist = "abcdefghijklmnopqrstuvwxyz"; break;
-                        case 2: Whitelist = "ABCDEFGHIJKLMNOPQRSTUVWXYZ"; break;
-                        case 3: Whitelist = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ"; break;
-                        case 4: Whitelist = "0123456789"; break;
-                        case 7: Whitelist = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789"; break;
-                    }
-                }
-                else if (element.Name == "Segmentation")
-                    MultipleLines = element.GetAttribute("MultipleTextLines") != "false";
             }
         }
 
@@ -184,8 +165,7 @@ namespace Drarivan.SmartZoneICRSdk
                     }
                     padded.Save(file, ImageFormat.Png);
                 }
-                string arguments = "\"" + file + "\" stdout -l eng --psm " + (engine.MultipleLines ? "6" : "7") +
-                                   (engine.Whitelist != null ? " -c tessedit_char_whitelist=" + engine.Whitelist : "") + " tsv";
+                string arguments = "\"" + file + "\" stdout -l eng --psm 6 tsv";
                 var start = new ProcessStartInfo("tesseract", arguments)
                 {
                     UseShellExecute = false,

@@ -9,6 +9,8 @@
 //
 // Documents and files are handed out as pointers. No lock is held across a callback: a managed
 // exception thrown there unwinds through these frames.
+#include "../workers.h"
+
 #include <algorithm>
 #include <atomic>
 #include <cerrno>
@@ -32,8 +34,6 @@
 constexpr int Ok = 0;
 constexpr int InvalidParameter = 18001;
 constexpr int InvalidBitmap = 18005;
-constexpr int FormDefinitionRead = 18011;
-constexpr int FormSetRead = 18020;
 constexpr int FileNotFound = 18040;
 constexpr int PathNotFound = 18041;
 constexpr int FileAlreadyLocked = 18042;
@@ -52,106 +52,21 @@ extern "C" void *GlobalLock(uintptr_t handle);
 extern "C" int GlobalUnlock(uintptr_t handle);
 extern "C" size_t GlobalSize(uintptr_t handle);
 
-// libgdiplus.
-typedef int GpStatus;
-struct GpBitmap;
-struct GpRect { int X, Y, Width, Height; };
-// libgdiplus fills more than the Windows fields (palette, properties, resolution, ...): room for them.
-struct GpBitmapData { unsigned Width, Height; int Stride; int PixelFormat; void *Scan0; uintptr_t Reserved; uint8_t libgdiplusFields[128]; };
-struct GpPalette { unsigned Flags, Count; uint32_t Entries[256]; };
+// libgdiplus, beside what workers.h shares.
 extern "C" {
-GpStatus GdipCreateBitmapFromScan0(int width, int height, int stride, int format, uint8_t *scan0, GpBitmap **bitmap);
-GpStatus GdipBitmapLockBits(GpBitmap *bitmap, const GpRect *rect, unsigned flags, int format, GpBitmapData *data);
-GpStatus GdipBitmapUnlockBits(GpBitmap *bitmap, GpBitmapData *data);
-GpStatus GdipGetImageWidth(GpBitmap *image, unsigned *width);
-GpStatus GdipGetImageHeight(GpBitmap *image, unsigned *height);
-GpStatus GdipGetImagePixelFormat(GpBitmap *image, int *format);
-GpStatus GdipGetImagePaletteSize(GpBitmap *image, int *size);
-GpStatus GdipGetImagePalette(GpBitmap *image, GpPalette *palette, int size);
-GpStatus GdipSetImagePalette(GpBitmap *image, const GpPalette *palette);
-GpStatus GdipGetImageHorizontalResolution(GpBitmap *image, float *resolution);
-GpStatus GdipGetImageVerticalResolution(GpBitmap *image, float *resolution);
-GpStatus GdipBitmapSetResolution(GpBitmap *bitmap, float x, float y);
-struct GdiplusStartupInput { unsigned version; void *debugCallback; int suppressBackgroundThread, suppressExternalCodecs; };
-int GdiplusStartup(uintptr_t *token, const GdiplusStartupInput *input, void *output);
-}
-
-// libgdiplus makes bitmaps only once started; Mono starts it when System.Drawing is first used,
-// which may come after this worker's first bitmap.
-static void startGdiplus()
-{
-    static bool started = false;
-    if (!started) {
-        uintptr_t token;
-        GdiplusStartupInput input = {1, nullptr, 0, 0};
-        GdiplusStartup(&token, &input, nullptr);
-        started = true;
-    }
+int GdipGetImagePixelFormat(GpBitmap *image, int *format);
+int GdipGetImagePaletteSize(GpBitmap *image, int *size);
+int GdipGetImagePalette(GpBitmap *image, GpPalette *palette, int size);
 }
 enum { Format1bpp = 0x00030101, Format8bpp = 0x00030803, Format24bpp = 0x00021808, Format32bppRgb = 0x00022009, Format32bppArgb = 0x0026200A };
 
 typedef std::u16string wstring16;
 
-// ---- strings ----
-
-static std::string utf8(const char16_t *s)
-{
-    std::string out;
-    for (; s && *s; s++) {
-        uint32_t c = *s;
-        if (c >= 0xD800 && c < 0xDC00 && s[1] >= 0xDC00 && s[1] < 0xE000)
-            c = 0x10000 + ((c - 0xD800) << 10) + (*++s - 0xDC00);
-        if (c < 0x80)
-            out += (char)c;
-        else if (c < 0x800)
-            out += {(char)(0xC0 | (c >> 6)), (char)(0x80 | (c & 0x3F))};
-        else if (c < 0x10000)
-            out += {(char)(0xE0 | (c >> 12)), (char)(0x80 | ((c >> 6) & 0x3F)), (char)(0x80 | (c & 0x3F))};
-        else
-            out += {(char)(0xF0 | (c >> 18)), (char)(0x80 | ((c >> 12) & 0x3F)), (char)(0x80 | ((c >> 6) & 0x3F)), (char)(0x80 | (c & 0x3F))};
-    }
-    return out;
-}
-
-static wstring16 utf16(const std::string &s)
-{
-    wstring16 out;
-    for (size_t i = 0; i < s.size();) {
-        unsigned char b = s[i];
-        int extra = b < 0x80 ? 0 : b < 0xE0 ? 1 : b < 0xF0 ? 2 : 3;
-        uint32_t c = extra == 0 ? b : extra == 1 ? (b & 0x1F) : extra == 2 ? (b & 0x0F) : (b & 0x07);
-        for (int k = 1; k <= extra && i + k < s.size(); k++)
-            c = (c << 6) | (s[i + k] & 0x3F);
-        i += extra + 1;
-        if (c >= 0x10000) {
-            c -= 0x10000;
-            out += (char16_t)(0xD800 + (c >> 10));
-            out += (char16_t)(0xDC00 + (c & 0x3FF));
-        } else
-            out += (char16_t)c;
-    }
-    return out;
-}
-
 // ---- XML ----
-
-static std::string escape(const std::string &s)
-{
-    std::string out;
-    for (unsigned char c : s) {
-        if (c == '&') out += "&amp;";
-        else if (c == '<') out += "&lt;";
-        else if (c == '>') out += "&gt;";
-        else if (c == '"') out += "&quot;";
-        else if (c < 0x20) out += "&#" + std::to_string(c) + ";";
-        else out += (char)c;
-    }
-    return out;
-}
 
 static std::string attribute(const char *name, const char16_t *value)
 {
-    return std::string(" ") + name + "=\"" + escape(utf8(value)) + "\"";
+    return std::string(" ") + name + "=\"" + xmlEscaped(toUtf8(value)) + "\"";
 }
 
 static std::string attribute(const char *name, double value)
@@ -175,7 +90,7 @@ struct Element {
     }
     double number(const char *key) const
     {
-        std::string text = utf8(get(key).c_str());
+        std::string text = toUtf8(get(key).c_str());
         char *end;
         double value = strtod(text.c_str(), &end);
         if (text.empty() || *end)
@@ -212,7 +127,7 @@ static std::string unescape(const std::string &s)
                     unit[1] = (char16_t)(0xDC00 + ((c - 0x10000) & 0x3FF));
                 } else
                     unit[0] = (char16_t)c;
-                out += utf8(unit);
+                out += toUtf8(unit);
             }
         } else
             throw InvalidFileFormat;
@@ -264,7 +179,7 @@ static Element parseElement(const std::string &text, size_t &pos)
         size_t end = text.find('"', pos + 1);
         if (end == std::string::npos)
             throw InvalidFileFormat;
-        element.attributes.push_back({key, utf16(unescape(text.substr(pos + 1, end - pos - 1)))});
+        element.attributes.push_back({key, toUtf16(unescape(text.substr(pos + 1, end - pos - 1)))});
         pos = end + 1;
     }
     for (;;) {
@@ -579,7 +494,7 @@ struct Document {
     {
         if (!debug || logFile.empty())
             return;
-        FILE *f = fopen(utf8(logFile.c_str()).c_str(), "a");
+        FILE *f = fopen(toUtf8(logFile.c_str()).c_str(), "a");
         if (f) {
             fprintf(f, "FormDirector worker: %s\n", function);
             fclose(f);
@@ -694,7 +609,7 @@ static void checkPath(const std::string &path)
 WORKER_API int WorkerOpenFileForRead(Document *doc, const char16_t *name, File **file, int flags, int kind)
 {
     return run(doc, "OpenFileForRead", [&] {
-        std::string path = utf8(name);
+        std::string path = toUtf8(name);
         checkPath(path);
         int fd = open(path.c_str(), O_RDONLY);
         if (fd < 0)
@@ -708,7 +623,7 @@ WORKER_API int WorkerOpenFileForRead(Document *doc, const char16_t *name, File *
 WORKER_API int WorkerOpenFileForReadWrite(Document *doc, const char16_t *name, File **file, int flags, int kind)
 {
     return run(doc, "OpenFileForReadWrite", [&] {
-        std::string path = utf8(name);
+        std::string path = toUtf8(name);
         checkPath(path);
         int fd = open(path.c_str(), O_RDWR | O_CREAT, 0644);
         if (fd < 0)
@@ -793,7 +708,7 @@ WORKER_API int WorkerParseFormDefinitionFile(Document *doc, File *file)
                     ((FieldItemCallback)doc->callbacks[event])(doc->userData[event], id, item.get("type").c_str(), item.get("content").c_str());
                 }
             } else if (e.name == "TemplateImage") {
-                std::string encoded = utf8(e.get("data").c_str());
+                std::string encoded = toUtf8(e.get("data").c_str());
                 std::vector<uint8_t> data;
                 for (size_t i = 0; i + 1 < encoded.size(); i += 2)
                     data.push_back((uint8_t)strtoul(encoded.substr(i, 2).c_str(), nullptr, 16));
@@ -941,13 +856,13 @@ WORKER_API int WorkerWriteFormTemplateImage(Document *doc, const char16_t *type,
 WORKER_API int WorkerCreateNewFormDefinitionFile(Document *doc, const char16_t *setFile, const char16_t *prefix, const char16_t *suffix, const char16_t **name)
 {
     return run(doc, "CreateNewFormDefinitionFile", [&] {
-        std::string set = utf8(setFile);
+        std::string set = toUtf8(setFile);
         size_t slash = set.rfind('/');
         std::string folder = slash == std::string::npos ? std::string() : set.substr(0, slash + 1);
         for (int n = 1;; n++) {
-            std::string candidate = utf8(prefix) + std::to_string(n) + utf8(suffix);
+            std::string candidate = toUtf8(prefix) + std::to_string(n) + toUtf8(suffix);
             if (access((folder + candidate).c_str(), F_OK) != 0 && doc->newNames.insert(candidate).second) {
-                doc->newName = utf16(candidate);
+                doc->newName = toUtf16(candidate);
                 *name = doc->newName.c_str();
                 return;
             }

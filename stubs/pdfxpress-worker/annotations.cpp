@@ -111,15 +111,7 @@ struct XmlDataBindingInfo : Object {
     std::string xml, encoding;
 };
 
-WORKER_API BOOL WorkerCreateXmlDataBindingOptions(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateXmlDataBindingOptions", err, [&] { *ref = addObject(std::make_shared<XmlDataBindingOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleaseXmlDataBindingOptions(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseXmlDataBindingOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(XmlDataBindingOptions)
 
 WORKER_API BOOL WorkerReleaseXmlDataBindingInfo(int workspace, int ref, ErrorInfo *err)
 {
@@ -185,14 +177,6 @@ static std::string convert(const std::string &text, const std::string &from, con
     return out;
 }
 
-static std::string escape(const std::string &s)
-{
-    std::string out;
-    for (char c : s)
-        out += c == '<' ? "&lt;" : c == '>' ? "&gt;" : c == '&' ? "&amp;" : c == '"' ? "&quot;" : std::string(1, c);
-    return out;
-}
-
 static std::string numbers(QPDFObjectHandle array)
 {
     std::string out;
@@ -222,7 +206,7 @@ static std::string toXfdf(QPDFObjectHandle a, int page)
     std::string out = "<" + kind + " page=\"" + std::to_string(page) + "\" rect=\"" + numbers(a.getKey("/Rect")) + "\"";
     auto text = [&](const char *key, const char *attribute) {
         if (a.getKey(key).isString())
-            out += std::string(" ") + attribute + "=\"" + escape(a.getKey(key).getUTF8Value()) + "\"";
+            out += std::string(" ") + attribute + "=\"" + xmlEscaped(a.getKey(key).getUTF8Value()) + "\"";
     };
     text("/NM", "name");
     text("/M", "date");
@@ -248,7 +232,7 @@ static std::string toXfdf(QPDFObjectHandle a, int page)
     }
     out += ">";
     if (a.getKey("/Contents").isString())
-        out += "<contents>" + escape(a.getKey("/Contents").getUTF8Value()) + "</contents>";
+        out += "<contents>" + xmlEscaped(a.getKey("/Contents").getUTF8Value()) + "</contents>";
     if (a.getKey("/InkList").isArray()) {
         out += "<inklist>";
         for (QPDFObjectHandle stroke : a.getKey("/InkList").getArrayAsVector()) {

@@ -350,15 +350,7 @@ WORKER_API BOOL WorkerGetBookmarkInfoIndention(int workspace, int ref, int *dept
 
 // ---- adding and removing ----
 
-WORKER_API BOOL WorkerCreateBookmarkOptions(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateBookmarkOptions", err, [&] { *ref = addObject(std::make_shared<BookmarkOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleaseBookmarkOptions(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseBookmarkOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(BookmarkOptions)
 
 WORKER_API BOOL WorkerSetBookmarkOptionsTitle(int workspace, int ref, const char16_t *title, ErrorInfo *err)
 {

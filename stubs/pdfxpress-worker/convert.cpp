@@ -41,14 +41,6 @@ WORKER_API BOOL WorkerSetConvertOptionsIccProfileData(int workspace, int *ref, c
     return guarded(workspace, "WorkerSetConvertOptionsIccProfileData", err, [&] { getObject<ConvertOptions>(*ref)->iccData.assign(data, data ? size : 0); });
 }
 
-static std::string xmlEscaped(const std::string &s)
-{
-    std::string out;
-    for (char c : s)
-        out += c == '<' ? "&lt;" : c == '>' ? "&gt;" : c == '&' ? "&amp;" : std::string(1, c);
-    return out;
-}
-
 WORKER_API BOOL WorkerConvertDocument(int workspace, int *docInfoRef, int *ref, ErrorInfo *err, void *)
 {
     return guarded(workspace, "WorkerConvertDocument", err, [&] {

@@ -101,11 +101,6 @@ WORKER_API BOOL WorkerSetDocumentOptionsPassword(int workspace, int ref, const c
     });
 }
 
-WORKER_API BOOL WorkerSetDocumentOptionsMutexTimeout(int workspace, int ref, int timeout, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerSetDocumentOptionsMutexTimeout", err, [&] { getObject<DocumentOptions>(ref); });
-}
-
 // The buffer is copied at once: the caller does not keep it pinned.
 WORKER_API BOOL WorkerSetDocumentOptionsFileMemoryBuffer(int workspace, int ref, const char *buffer, int size, ErrorInfo *err)
 {
@@ -237,19 +232,10 @@ struct CompressOptions : Object {
 
 struct SaveInfo : Object {
     std::string output;
-    int storage = StorageFile;
     uintptr_t handle = 0;
 };
 
-WORKER_API BOOL WorkerCreateCompressOptions(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateCompressOptions", err, [&] { *ref = addObject(std::make_shared<CompressOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleaseCompressOptions(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseCompressOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(CompressOptions)
 
 // Image recompression (JPEG, JBIG2, JPEG 2000, down-sampling) and font unembedding are beyond
 // qpdf: those settings are taken and have no effect.
@@ -355,7 +341,6 @@ WORKER_API BOOL WorkerSaveDocumentEx(int workspace, int docInfoRef, int docOptRe
         auto compress = compressOptRef ? getObject<CompressOptions>(compressOptRef) : nullptr;
         auto info = std::make_shared<SaveInfo>();
         info->output = saveBytes(*doc, *options, compress.get());
-        info->storage = options->storage;
         if (options->storage == StorageHandle) {
             // The handle belongs to the caller, and outlives the save info.
             info->handle = GlobalAlloc(0x42, info->output.size());
@@ -369,11 +354,6 @@ WORKER_API BOOL WorkerSaveDocumentEx(int workspace, int docInfoRef, int docOptRe
 WORKER_API BOOL WorkerReleaseSaveDocumentInfo(int workspace, int ref, ErrorInfo *err)
 {
     return guarded(workspace, "WorkerReleaseSaveDocumentInfo", err, [&] { releaseObject(ref); });
-}
-
-WORKER_API BOOL WorkerGetSaveDocumentInfoOutputStorageMode(int workspace, int ref, int *storage, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerGetSaveDocumentInfoOutputStorageMode", err, [&] { *storage = getObject<SaveInfo>(ref)->storage; });
 }
 
 WORKER_API BOOL WorkerGetSaveDocumentInfoOutputMemoryBuffer(int workspace, int ref, const char **buffer, int *size, ErrorInfo *err)
@@ -397,15 +377,7 @@ struct PageOptions : Object {
     double clip[4] = {0, 0, 0, 0};
 };
 
-WORKER_API BOOL WorkerCreatePageOptions(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreatePageOptions", err, [&] { *ref = addObject(std::make_shared<PageOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleasePageOptions(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleasePageOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(PageOptions)
 
 WORKER_API BOOL WorkerSetPageOptionsMediaRect(int workspace, int ref, double x, double y, double w, double h, ErrorInfo *err)
 {
@@ -493,15 +465,7 @@ struct MovePagesOptions : Object {
     int document = 0, page = 0, after = -1;
 };
 
-WORKER_API BOOL WorkerCreateMovePagesOptions(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateMovePagesOptions", err, [&] { *ref = addObject(std::make_shared<MovePagesOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleaseMovePagesOptions(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseMovePagesOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(MovePagesOptions)
 
 WORKER_API BOOL WorkerSetMovePageOptionsSourceDocument(int workspace, int ref, int value, ErrorInfo *err)
 {

@@ -2,7 +2,6 @@
 // compression, or from an image file decoded by libgdiplus), page thumbnails, and extracting the
 // images of a page (qpdf decodes what it can).
 #include "document.h"
-#include "gdiplus.h"
 
 #include <cmath>
 #include <cstring>
@@ -10,14 +9,10 @@
 #include <qpdf/QPDFPageObjectHelper.hh>
 #include <unistd.h>
 
-// libgdiplus, to decode image files, beside what gdiplus.h shares.
+// libgdiplus, to decode image files, beside what workers.h shares.
 struct GpGuid { uint32_t a; uint16_t b, c; uint8_t d[8]; };
 extern "C" {
 int GdipLoadImageFromFile(const char16_t *file, GpBitmap **image);
-int GdipGetImageWidth(GpBitmap *image, unsigned *width);
-int GdipGetImageHeight(GpBitmap *image, unsigned *height);
-int GdipGetImageHorizontalResolution(GpBitmap *image, float *resolution);
-int GdipGetImageVerticalResolution(GpBitmap *image, float *resolution);
 int GdipImageGetFrameCount(GpBitmap *image, const GpGuid *dimension, unsigned *count);
 int GdipImageSelectActiveFrame(GpBitmap *image, const GpGuid *dimension, unsigned index);
 }
@@ -49,15 +44,6 @@ struct ImageManipOptions : Object {
     bool mirrorVertical = false, mirrorHorizontal = false, rotateLeft = false;
 };
 
-#define CREATE_RELEASE(type) \
-    WORKER_API BOOL WorkerCreate##type(int workspace, int *ref, ErrorInfo *err) \
-    { \
-        return guarded(workspace, "WorkerCreate" #type, err, [&] { *ref = addObject(std::make_shared<type>()); }); \
-    } \
-    WORKER_API BOOL WorkerRelease##type(int workspace, int ref, ErrorInfo *err) \
-    { \
-        return guarded(workspace, "WorkerRelease" #type, err, [&] { releaseObject(ref); }); \
-    }
 CREATE_RELEASE(ImagePlacementOptions)
 CREATE_RELEASE(ImageDataOptions)
 CREATE_RELEASE(ImageManipOptions)
@@ -552,15 +538,7 @@ struct ExtractedImage : Object {
     std::string colorSpace, data;
 };
 
-WORKER_API BOOL WorkerCreateExtractImageOptions(int workspace, int *ref, ErrorInfo *err, void *)
-{
-    return guarded(workspace, "WorkerCreateExtractImageOptions", err, [&] { *ref = addObject(std::make_shared<ExtractImageOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleaseExtractImageOptions(int workspace, int ref, ErrorInfo *err, void *)
-{
-    return guarded(workspace, "WorkerReleaseExtractImageOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(ExtractImageOptions, void *)
 
 WORKER_API BOOL WorkerSetExtractImageOptionsIncludeMasks(int workspace, int ref, int value, ErrorInfo *err, void *)
 {

@@ -10,18 +10,9 @@ struct InsertPagesOptions : Object {
     int target = 0, source = 0, after = -1, start = 0, count = -1;
     bool bookmarks = true, threads = false, data = false;
     CancelProc cancel = nullptr;
-    void *user = nullptr;
 };
 
-WORKER_API BOOL WorkerCreateInsertPagesOptions(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateInsertPagesOptions", err, [&] { *ref = addObject(std::make_shared<InsertPagesOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleaseInsertPagesOptions(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseInsertPagesOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(InsertPagesOptions)
 
 #define INSERT_OPTION(name, type, field) \
     WORKER_API BOOL WorkerSetInsertPageOptions##name(int workspace, int ref, type value, ErrorInfo *err) \
@@ -37,7 +28,6 @@ INSERT_OPTION(IncludeBookmarks, int, bookmarks)
 INSERT_OPTION(IncludeArticleThreads, int, threads)
 INSERT_OPTION(IncludeDocumentData, int, data)
 INSERT_OPTION(CancelProc, CancelProc, cancel)
-INSERT_OPTION(UserData, void *, user)
 
 // Copies the source pages (from the start page, the number given or to the end) to follow the
 // target's page "after" (-1: to the front). The cancel procedure is asked before each page; when it
@@ -59,7 +49,7 @@ WORKER_API BOOL WorkerInsertPages(int workspace, int ref, int *canceled, ErrorIn
         std::map<QPDFObjGen, QPDFObjectHandle> copied;
         QPDFObjectHandle anchor = o->after >= 0 ? target->page(o->after) : QPDFObjectHandle();
         for (int i = 0; i < count; i++) {
-            if (o->cancel && o->cancel(o->user)) {
+            if (o->cancel && o->cancel(nullptr)) {
                 *canceled = 1;
                 break;
             }

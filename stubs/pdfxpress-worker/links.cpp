@@ -43,15 +43,7 @@ WORKER_API BOOL WorkerGetHyperlinkByIndex(int workspace, int pageRef, int *ref, 
     });
 }
 
-WORKER_API BOOL WorkerCreateHyperlinkInfo(int workspace, int *ref, ErrorInfo *err, void *)
-{
-    return guarded(workspace, "WorkerCreateHyperlinkInfo", err, [&] { *ref = addObject(std::make_shared<HyperlinkInfo>()); });
-}
-
-WORKER_API BOOL WorkerReleaseHyperlinkInfo(int workspace, int ref, ErrorInfo *err, void *)
-{
-    return guarded(workspace, "WorkerReleaseHyperlinkInfo", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(HyperlinkInfo, void *)
 
 WORKER_API BOOL WorkerGetHyperlinkURI(int workspace, int ref, const char **uri, ErrorInfo *err, void *)
 {

@@ -2,7 +2,6 @@
 // libgdiplus bitmap (Mono's HBITMAP, for a DIB section), a packed DIB in global memory, raw RGB or
 // 1-bit data, EPS, or is drawn on a libgdiplus graphics (Mono's HDC).
 #include "document.h"
-#include "gdiplus.h"
 
 #include <cmath>
 #include <cstring>
@@ -11,13 +10,9 @@
 #include <poppler-page-renderer.h>
 #include <poppler-page.h>
 
-// libgdiplus, beside what gdiplus.h shares.
+// libgdiplus, beside what workers.h shares.
 struct GpGraphics;
-struct GpPalette { unsigned Flags, Count; uint32_t Entries[2]; };
 extern "C" {
-int GdipCreateBitmapFromScan0(int width, int height, int stride, int format, uint8_t *scan0, GpBitmap **bitmap);
-int GdipSetImagePalette(GpBitmap *image, const GpPalette *palette);
-int GdipBitmapSetResolution(GpBitmap *bitmap, float x, float y);
 int GdipDrawImageRectRectI(GpGraphics *graphics, GpBitmap *image, int dx, int dy, int dw, int dh, int sx, int sy, int sw, int sh, int unit, void *attributes, void *callback, void *data);
 int GdipGetVisibleClipBoundsI(GpGraphics *graphics, GpRect *rect);
 int GdipGetDC(GpGraphics *graphics, void **hdc);
@@ -161,15 +156,7 @@ struct RenderInfo : Object {
     }
 };
 
-WORKER_API BOOL WorkerCreateRenderOptions(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateRenderOptions", err, [&] { *ref = addObject(std::make_shared<RenderOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleaseRenderOptions(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseRenderOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(RenderOptions)
 
 WORKER_API BOOL WorkerSetRenderOptionsSelection(int workspace, int ref, double x, double y, double w, double h, ErrorInfo *err)
 {
@@ -324,15 +311,7 @@ struct RenderDcOptions : Object {
     bool flip = false, mirror = false, annotations = false;
 };
 
-WORKER_API BOOL WorkerCreateRenderDcOptions(int workspace, int *ref, ErrorInfo *err, void *)
-{
-    return guarded(workspace, "WorkerCreateRenderDcOptions", err, [&] { *ref = addObject(std::make_shared<RenderDcOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleaseRenderDcOptions(int workspace, int ref, ErrorInfo *err, void *)
-{
-    return guarded(workspace, "WorkerReleaseRenderDcOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(RenderDcOptions, void *)
 
 WORKER_API BOOL WorkerSetRenderDcOptionsDc(int workspace, int ref, GpGraphics *graphics, ErrorInfo *err, void *)
 {

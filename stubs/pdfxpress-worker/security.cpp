@@ -53,15 +53,7 @@ void applySecurity(Document &doc, QPDFWriter &writer)
     }
 }
 
-WORKER_API BOOL WorkerCreateSecurityInfo(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateSecurityInfo", err, [&] { *ref = addObject(std::make_shared<SecurityInfo>()); });
-}
-
-WORKER_API BOOL WorkerReleaseSecurityInfo(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseSecurityInfo", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(SecurityInfo)
 
 // Reads a document's security. An owner password given must be the document's: it grants the
 // owner's rights.

@@ -47,15 +47,7 @@ struct TextMatchInfo : Object {
     std::vector<Quad> quads;
 };
 
-WORKER_API BOOL WorkerCreateTextFinderOptions(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateTextFinderOptions", err, [&] { *ref = addObject(std::make_shared<TextFinderOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleaseTextFinderOptions(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseTextFinderOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(TextFinderOptions)
 
 // poppler's word list holds neither tagged artifacts apart nor annotation text, and joins glyphs
 // into words itself: the three settings are kept and change nothing.
@@ -68,15 +60,7 @@ FINDER_FLAG(SetTextFinderOptionsIgnoreTaggedPdfArtifacts, ignoreArtifacts)
 FINDER_FLAG(SetTextFinderOptionsIgnoreTextAnnotations, ignoreAnnotations)
 FINDER_FLAG(SetTextFinderOptionsIgnoreCharacterGaps, ignoreGaps)
 
-WORKER_API BOOL WorkerCreateTextFinderInfo(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateTextFinderInfo", err, [&] { *ref = addObject(std::make_shared<TextFinderInfo>()); });
-}
-
-WORKER_API BOOL WorkerReleaseTextFinderInfo(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseTextFinderInfo", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(TextFinderInfo)
 
 WORKER_API BOOL WorkerGenerateTextFinderInfo(int workspace, int docInfoRef, int pageNumber, int infoRef, int optionsRef, ErrorInfo *err)
 {
@@ -128,15 +112,7 @@ WORKER_API BOOL WorkerGetTextFinderInfoPageText(int workspace, int ref, const ch
     return guarded(workspace, "WorkerGetTextFinderInfoPageText", err, [&] { *text = getObject<TextFinderInfo>(ref)->text.c_str(); });
 }
 
-WORKER_API BOOL WorkerCreateTextMatchOptions(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateTextMatchOptions", err, [&] { *ref = addObject(std::make_shared<TextMatchOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleaseTextMatchOptions(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseTextMatchOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(TextMatchOptions)
 
 #define MATCH_SETTING(name, field) \
     WORKER_API BOOL Worker##name(int workspace, int ref, int value, ErrorInfo *err) \
@@ -149,15 +125,7 @@ MATCH_SETTING(SetTextMatchOptionsWordsBeforeMatch, before)
 MATCH_SETTING(SetTextMatchOptionsWordsAfterMatch, after)
 MATCH_SETTING(SetTextMatchOptionsReturnCompleteWords, wholeWords)
 
-WORKER_API BOOL WorkerCreateTextMatchInfo(int workspace, int *ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerCreateTextMatchInfo", err, [&] { *ref = addObject(std::make_shared<TextMatchInfo>()); });
-}
-
-WORKER_API BOOL WorkerReleaseTextMatchInfo(int workspace, int ref, ErrorInfo *err)
-{
-    return guarded(workspace, "WorkerReleaseTextMatchInfo", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(TextMatchInfo)
 
 // The match is the page text from the begin offset to the end offset (both included), widened to
 // whole words when asked; the context is the words around it; each word it touches gives a
@@ -248,15 +216,7 @@ struct TextBlock : Object {
     std::u16string text;
 };
 
-WORKER_API BOOL WorkerCreateTextBlock(int workspace, int *ref, ErrorInfo *err, void *)
-{
-    return guarded(workspace, "WorkerCreateTextBlock", err, [&] { *ref = addObject(std::make_shared<TextBlock>()); });
-}
-
-WORKER_API BOOL WorkerReleaseTextBlock(int workspace, int ref, ErrorInfo *err, void *)
-{
-    return guarded(workspace, "WorkerReleaseTextBlock", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(TextBlock, void *)
 
 #define BLOCK_SETTING(name, type, field) \
     WORKER_API BOOL Worker##name(int workspace, int ref, type value, ErrorInfo *err, void *) \

@@ -16,15 +16,7 @@ struct PageArtifactOptions : Object {
     bool fixedPrint = false, showOnDraw = true, showOnPrint = true;
 };
 
-WORKER_API BOOL WorkerCreatePageArtifactOptions(int workspace, int *ref, ErrorInfo *err, void *)
-{
-    return guarded(workspace, "WorkerCreatePageArtifactOptions", err, [&] { *ref = addObject(std::make_shared<PageArtifactOptions>()); });
-}
-
-WORKER_API BOOL WorkerReleasePageArtifactOptions(int workspace, int ref, ErrorInfo *err, void *)
-{
-    return guarded(workspace, "WorkerReleasePageArtifactOptions", err, [&] { releaseObject(ref); });
-}
+CREATE_RELEASE(PageArtifactOptions, void *)
 
 // Printing and viewing flags are taken and not applied: the watermark shows both ways.
 #define ARTIFACT(name, type, field) \

@@ -1,8 +1,10 @@
 // Stand-in for the native PDF worker (Drarivan.PdfXpress7.Worker.7.3.0.102.dll) of 001_Drarivan,
 // built for Linux and loaded by Mono under that file name. The PDF work is handed to qpdf and
 // poppler-cpp. This header holds what every part of the worker shares: the error record, the
-// workspaces and the handle table.
+// workspaces and the handle table; with what it shares with the form-definition worker.
 #pragma once
+
+#include "../workers.h"
 
 #include <cstdint>
 #include <map>
@@ -71,8 +73,6 @@ template <class T> std::shared_ptr<T> getObject(int handle, int code = ParamOutO
 // The workspace of a call; an engine call (initialized = true) fails before Initialize.
 Workspace &workspaceFor(int id, bool initialized);
 
-std::string toUtf8(const char16_t *s);
-std::u16string toUtf16(const std::string &s);
 
 // Runs the body of an entry point: TRUE and a cleared record on success, FALSE with the code
 // and message on failure. The call is written to the workspace's debug log.
@@ -94,3 +94,15 @@ template <class F> BOOL guarded(int workspace, const char *function, ErrorInfo *
         return 0;
     }
 }
+
+// The Create and Release entry points of an options or info type: a new object in the handle
+// table, and its release. Further parameters (the user data some entry points take) follow err.
+#define CREATE_RELEASE(type, ...) \
+    WORKER_API BOOL WorkerCreate##type(int workspace, int *ref, ErrorInfo *err, ##__VA_ARGS__) \
+    { \
+        return guarded(workspace, "WorkerCreate" #type, err, [&] { *ref = addObject(std::make_shared<type>()); }); \
+    } \
+    WORKER_API BOOL WorkerRelease##type(int workspace, int ref, ErrorInfo *err, ##__VA_ARGS__) \
+    { \
+        return guarded(workspace, "WorkerRelease" #type, err, [&] { releaseObject(ref); }); \
+    }

@@ -208,16 +208,6 @@ unsigned GetModuleFileName(void *module, char *buf, unsigned size)
 	return n > size ? size : n;
 }
 
-unsigned GetModuleFileNameW(void *module, wchar16 *buf, unsigned size)
-{
-	char path[PATH_MAX];
-	unsigned n;
-	if (!module_file(module, path))
-		return 0;
-	n = copy_out_utf16(path, buf, size);
-	return n > size ? size : n;
-}
-
 /* ---- libraries ---- */
 
 void *LoadLibrary(const char *name)
@@ -331,27 +321,6 @@ unsigned GetPrivateProfileString(const char *section, const char *key, const cha
 	memcpy(buf, value, n);
 	buf[n] = 0;
 	return (unsigned)n;
-}
-
-unsigned GetPrivateProfileStringW(const wchar16 *section, const wchar16 *key, const wchar16 *def, wchar16 *buf, unsigned size, const wchar16 *file)
-{
-	char value[4096];
-	char *s = utf16_to_utf8(section), *k = utf16_to_utf8(key), *d = utf16_to_utf8(def), *f = utf16_to_utf8(file);
-	unsigned n;
-	GetPrivateProfileString(s, k, d, value, sizeof value, f);
-	free(s);
-	free(k);
-	free(d);
-	free(f);
-	if (!buf || size == 0)
-		return 0;
-	n = copy_out_utf16(value, buf, size);
-	while (n > size - 1) {
-		/* Cut the value by one character until it fits. */
-		value[strlen(value) - 1] = 0;
-		n = copy_out_utf16(value, buf, size);
-	}
-	return n;
 }
 
 /* ---- system ---- */
