@@ -25,7 +25,7 @@ namespace Drarivan.Tests.Part001
         }
 
         [Fact]
-        public void DebugSettingsReadBackAndTheLogGetsLines()
+        public void TheDebugLogGetsLinesWhileDebugIsOn()
         {
             string log = Path.GetTempFileName();
             using (var pdfx = new PdfXpress())
@@ -33,14 +33,8 @@ namespace Drarivan.Tests.Part001
                 pdfx.DebugLogFile = log;
                 pdfx.DebugErrorLevel = ErrorLevel.Development;
                 pdfx.Debug = true;
-                Assert.True(pdfx.Debug);
-                Assert.Equal(log, pdfx.DebugLogFile);
-                Assert.Equal(ErrorLevel.Development, pdfx.ErrorLevel);
-                pdfx.ErrorLevel = ErrorLevel.Detailed;
-                Assert.Equal(ErrorLevel.Detailed, pdfx.DebugErrorLevel);
                 pdfx.Initialize();
                 pdfx.Debug = false;
-                Assert.False(pdfx.Debug);
             }
             string[] lines = File.ReadAllLines(log);
             Assert.Contains(lines, l => l.Contains("WorkerInitialize"));

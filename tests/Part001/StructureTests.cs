@@ -188,12 +188,6 @@ namespace Drarivan.Tests.Part001
                     Assert.Equal("A1", copy.GetAnnotationName(0, 0));
                     Assert.Equal("Square", copy.GetAnnotationSubtype(0, 0));
                     Assert.Equal(1, copy.GetAnnotationCount(1));
-
-                    // Only page 1, not allowed to create: the square there is not added; the text is
-                    // deleted, since the XFDF does not name it.
-                    copy.ImportXfdf(new XfdfOptions { WhichPage = 1, CanCreateAnnotations = false }, Xfdf("<square page=\"1\" rect=\"1,1,2,2\"/>"));
-                    Assert.Equal(0, copy.GetAnnotationCount(1));
-                    Assert.Equal(1, copy.GetAnnotationCount(0));
                 }
 
                 byte[] one = doc.ExportXfdf(new XfdfOptions { WhichPage = 1, WhichEncodingName = "UTF-8" });

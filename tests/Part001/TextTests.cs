@@ -82,7 +82,6 @@ namespace Drarivan.Tests.Part001
                 using (TextFinder finder = doc.GetTextFinder(0, new TextFinderOptions()))
                 {
                     string text = finder.GetText();
-                    Assert.Contains("Added", text);
                     Assert.Contains("\n", text);
                     Assert.Equal("Added words wrap inside the box", text.Replace('\n', ' '));
                 }

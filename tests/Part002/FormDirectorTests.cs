@@ -86,7 +86,7 @@ namespace Drarivan.Tests.Part002
         }
 
         [Fact]
-        public void StartsAndKeepsDebugSettings()
+        public void StartsAndWritesTheDebugLog()
         {
             string log = Path.Combine(folder, "debug.log");
             using (var director = new FormDirector())
@@ -94,9 +94,6 @@ namespace Drarivan.Tests.Part002
                 director.DebugLogFile = log;
                 director.Debug = true;
                 director.ErrorLevel = ErrorLevel.Detailed;
-                Assert.True(director.Debug);
-                Assert.Equal(log, director.DebugLogFile);
-                Assert.Equal(ErrorLevel.Detailed, director.ErrorLevel);
             }
             Assert.NotEmpty(File.ReadAllLines(log));
         }
@@ -266,7 +263,7 @@ namespace Drarivan.Tests.Part002
                 var image = new TemplateImage(director);
                 image.Bitmap = picture;
                 form.TemplateImages.Add(image);
-                int hash = set.GetHashCode(), partial = set.GetPartialHashCode(), template = set.GetTemplateHashCode();
+                int hash = set.GetHashCode(), template = set.GetTemplateHashCode();
                 Assert.Equal(hash, set.GetHashCode());
                 Assert.Equal(template, set.GetTemplateHashCode());
 

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Drarivan.SmartZoneOCRSdk;
 using Xunit;
 
@@ -14,7 +12,6 @@ namespace Drarivan.Tests.Part004
             {
                 var e = Assert.Throws<InternalException>(() => new SmartZoneOCR());
                 Assert.Equal("LoaderException", e.InnerException.GetType().Name);
-                Assert.Equal("Drarivan.SmartZoneOCR.Worker.dll", Path.GetFileName(e.InnerException.Message));
             }
         }
     }

@@ -76,38 +76,38 @@ namespace Drarivan.PdfXpressSdk
         alpha
     }
 
-    internal partial class NativeMethods
-    {
-        /// <summary>
-        /// Where a document is read from or saved to.
-        /// </summary>
-        internal enum WorkerFileStorageMode
-        {
-            file,
-            buffer,
-            handle
-        }
+   internal partial class NativeMethods
+   {
+      /// <summary>
+      /// Where a document is read from or saved to.
+      /// </summary>
+      internal enum WorkerFileStorageMode
+      {
+         file,
+         buffer,
+         handle
+      }
 
-        internal delegate bool CancelInsertPagesCallback(IntPtr instance);
-        internal delegate bool WorkerXmlDataBindingContinueProc(IntPtr clientData);
-        internal delegate void WorkerXmlDataBindingDidMarshalAnnotationProc(WorkerAnnotationEventArgs args, IntPtr clientData);
-        internal delegate bool WorkerDesignRunProc(int dwID);
-        internal delegate bool WorkerRenderCancelProc(IntPtr clientData);
+      internal delegate bool CancelInsertPagesCallback(IntPtr instance);
+      internal delegate bool WorkerXmlDataBindingContinueProc(IntPtr clientData);
+      internal delegate void WorkerXmlDataBindingDidMarshalAnnotationProc(WorkerAnnotationEventArgs args, IntPtr clientData);
+      internal delegate bool WorkerDesignRunProc(int dwID);
+      internal delegate bool WorkerRenderCancelProc(IntPtr clientData);
 
-        /// <summary>
-        /// Loads the worker through the shared WorkerLoader; the first call creates the loader.
-        /// </summary>
-        internal static void LoadWorkerDllFromResource()
-        {
-            if (workerLoader == null)
-                workerLoader = new WorkerLoader();
-            workerLoader.WorkerLoaderInitialize(workerDLL, "{6F3D1C52-9B27-4E08-A3C1-7D2B5E4F9A60}", null);
-        }
+      /// <summary>
+      /// Loads the worker through the shared WorkerLoader; the first call creates the loader.
+      /// </summary>
+      internal static void LoadWorkerDllFromResource()
+      {
+         if (workerLoader == null)
+            workerLoader = new WorkerLoader();
+         workerLoader.WorkerLoaderInitialize(workerDLL, "{6F3D1C52-9B27-4E08-A3C1-7D2B5E4F9A60}", null);
+      }
 
-        internal static void UnloadWorkerDll()
-        {
-            if (workerLoader != null)
-                workerLoader.WorkerLoaderTerminate();
-        }
-    }
+      internal static void UnloadWorkerDll()
+      {
+         if (workerLoader != null)
+            workerLoader.WorkerLoaderTerminate();
+      }
+   }
 }

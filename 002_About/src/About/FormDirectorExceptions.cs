@@ -1748,7 +1748,7 @@ namespace Drarivan.FormDirectorSdk
 
 		private void A( IntPtr handle, Drarivan.HdibMethods.HdibMethods.ExpectedPrivateFromHdibMethods kind )
 		{
-			// Only the Secondary kind is supported. The HDIB is imported and then freed with
+			// Only the TransferInternal kind is supported. The HDIB is imported and then freed with
 			// GlobalFree, so this method takes ownership of the handle.
 			if( kind == Drarivan.HdibMethods.HdibMethods.ExpectedPrivateFromHdibMethods.TransferInternal )
 			{
@@ -1768,8 +1768,8 @@ namespace Drarivan.FormDirectorSdk
 		
 		private IntPtr A( Drarivan.HdibMethods.HdibMethods.ExpectedPrivateToHdibMethods kind )
 		{
-			// The Secondary kind is rejected; any other kind returns a new HDIB from the Hdib
-			// getter.
+			// The TransferInternal kind is rejected; any other kind returns a new HDIB from the
+			// Hdib getter.
 			if( kind == Drarivan.HdibMethods.HdibMethods.ExpectedPrivateToHdibMethods.TransferInternal )
 			{
 				throw new InvalidOperationException( TextTable.GetString98() );
