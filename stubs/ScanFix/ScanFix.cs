@@ -1,9 +1,9 @@
 // Stand-in for the ScanFix image enhancement component, compiled into Drarivan.FormsAPI.Net with
 // only the members the Forms code calls. It applies the enhancement it is given: Binarize (to a
-// 1-bit image, at grey level 128) or Despeckle (takes away black pixels with no black neighbour). It is never licensed: the key setters are accepted and change nothing, and
-// it writes one trial notice line to standard error when created.
+// 1-bit image, at grey level 128) or Despeckle (takes away black pixels with no black neighbour).
+// It is never licensed: the key setters are accepted and change nothing, and it writes one trial
+// notice line to standard error when created.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using Drarivan.FormFixSdk;
@@ -58,19 +58,19 @@ namespace Drarivan.ScanFixXpressSdk
     }
 
     /// <summary>
-    /// The enhancement list: one enhancement's name, or empty for Binarize.
+    /// The enhancement to apply: its name, or empty for Binarize. It stays null until one is read.
     /// </summary>
     public class Enhancements
     {
-        internal readonly List<string> Steps = new List<string>();
+        internal string Name;
 
         public void ReadFromStream(string enhancements, ScanFix scanFix)
         {
-            Steps.Clear();
+            Name = null;
             string name = string.IsNullOrEmpty(enhancements) ? "Binarize" : enhancements;
             if (name != "Binarize" && name != "Despeckle")
                 throw new ScanFixException(ScanFixExceptionErrorNumber.InvalidEnhancements, "Unknown enhancement: " + name);
-            Steps.Add(name);
+            Name = name;
         }
     }
 
@@ -108,36 +108,35 @@ namespace Drarivan.ScanFixXpressSdk
         {
             if (grey == null)
                 throw new ScanFixException(ScanFixExceptionErrorNumber.NoImage, "No image has been given.");
-            foreach (string step in enhancements.Steps)
+            if (enhancements.Name == null)
+                return;
+            if (enhancements.Name == "Binarize")
             {
-                if (step == "Binarize")
-                {
-                    for (int i = 0; i < grey.Length; i++)
-                        grey[i] = grey[i] < 128 ? (byte)0 : (byte)255;
-                    bitonal = true;
-                }
-                else
-                {
-                    var result = (byte[])grey.Clone();
-                    for (int y = 0; y < height; y++)
-                        for (int x = 0; x < width; x++)
-                        {
-                            if (grey[y * width + x] >= 128)
-                                continue;
-                            bool alone = true;
-                            for (int dy = -1; dy <= 1 && alone; dy++)
-                                for (int dx = -1; dx <= 1 && alone; dx++)
-                                {
-                                    int nx = x + dx, ny = y + dy;
-                                    alone = (dx == 0 && dy == 0) || nx < 0 || ny < 0 || nx >= width || ny >= height || grey[ny * width + nx] >= 128;
-                                }
-                            if (alone)
-                                result[y * width + x] = 255;
-                        }
-                    grey = result;
-                }
-                DebugLog.Write(Debug, DebugLogFile, "ScanFix: " + step);
+                for (int i = 0; i < grey.Length; i++)
+                    grey[i] = grey[i] < 128 ? (byte)0 : (byte)255;
+                bitonal = true;
             }
+            else
+            {
+                var result = (byte[])grey.Clone();
+                for (int y = 0; y < height; y++)
+                    for (int x = 0; x < width; x++)
+                    {
+                        if (grey[y * width + x] >= 128)
+                            continue;
+                        bool alone = true;
+                        for (int dy = -1; dy <= 1 && alone; dy++)
+                            for (int dx = -1; dx <= 1 && alone; dx++)
+                            {
+                                int nx = x + dx, ny = y + dy;
+                                alone = (dx == 0 && dy == 0) || nx < 0 || ny < 0 || nx >= width || ny >= height || grey[ny * width + nx] >= 128;
+                            }
+                        if (alone)
+                            result[y * width + x] = 255;
+                    }
+                grey = result;
+            }
+            DebugLog.Write(Debug, DebugLogFile, "ScanFix: " + enhancements.Name);
         }
 
         /// <summary>

@@ -7,6 +7,7 @@
 #include <qpdf/QPDFWriter.hh>
 #include <qpdf/QUtil.hh>
 #include <sys/stat.h>
+#include <tuple>
 
 QPDFObjectHandle Document::page(int index)
 {
@@ -268,19 +269,17 @@ WORKER_API BOOL WorkerSetCompressOptionsRemoveThumbnails(int workspace, int ref,
 static std::string saveBytes(Document &doc, DocumentOptions &options, CompressOptions *compress)
 {
     struct LeftOut {
-        std::vector<std::pair<QPDFObjectHandle, std::string>> keys;
-        std::vector<QPDFObjectHandle> values;
+        std::vector<std::tuple<QPDFObjectHandle, std::string, QPDFObjectHandle>> keys;
         void take(QPDFObjectHandle owner, const std::string &key)
         {
-            keys.emplace_back(owner, key);
-            values.push_back(owner.getKey(key));
+            if (owner.hasKey(key))
+                keys.emplace_back(owner, key, owner.getKey(key));
             owner.removeKey(key);
         }
         ~LeftOut()
         {
-            for (size_t i = 0; i < keys.size(); i++)
-                if (!values[i].isNull())
-                    keys[i].first.replaceKey(keys[i].second, values[i]);
+            for (auto &k : keys)
+                std::get<0>(k).replaceKey(std::get<1>(k), std::get<2>(k));
         }
     } leftOut;
     if (compress && options.compress) {
