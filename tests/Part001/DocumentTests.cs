@@ -56,6 +56,8 @@ namespace Drarivan.Tests.Part001
             Assert.Single(pdfx.Documents);
             pdfx.Documents.Clear();
             Assert.Empty(pdfx.Documents);
+            pdfx.Documents.Insert(0, new Document(pdfx));
+            Assert.Single(pdfx.Documents);
         }
 
         [Fact]

@@ -215,6 +215,7 @@ namespace Drarivan.PdfXpressSdk
             WorkerErrorInfo err = new WorkerErrorInfo();
             // A value of 0 tells the finally that the options were never created.
             int docOptionsRef = 0;
+            GCHandle? bufferGCHandle = null;
             try
             {
                 //Create document options.
@@ -231,7 +232,9 @@ namespace Drarivan.PdfXpressSdk
                 //Open from the memory buffer.
                 success = NativeMethods.WorkerSetDocumentOptionsFileStorageMode(_workspaceClient.Agent.Id, docOptionsRef, NativeMethods.WorkerFileStorageMode.buffer, err);
                 ErrorHandler.HandleErrorInfo(!success, err);
-                success = NativeMethods.WorkerSetDocumentOptionsFileMemoryBuffer(_workspaceClient.Agent.Id, docOptionsRef, Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0), buffer.Length, err);
+                // The buffer stays pinned until the document is open.
+                bufferGCHandle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
+                success = NativeMethods.WorkerSetDocumentOptionsFileMemoryBuffer(_workspaceClient.Agent.Id, docOptionsRef, bufferGCHandle.Value.AddrOfPinnedObject(), buffer.Length, err);
                 ErrorHandler.HandleErrorInfo(!success, err);
 
                 //Open the document.
@@ -247,6 +250,7 @@ namespace Drarivan.PdfXpressSdk
                 {
                     NativeMethods.WorkerReleaseDocumentOptions(_workspaceClient.Agent.Id, docOptionsRef, err);
                 }
+                TryFreeNullableGCHandle(bufferGCHandle);
             }
         }
 
@@ -2080,6 +2084,7 @@ namespace Drarivan.PdfXpressSdk
                 success = NativeMethods.WorkerSetTextBlockRenderMode(_workspaceClient.Agent.Id, textBlockInfoRef, addTextOptions.RenderMode, err, IntPtr.Zero);
                 ErrorHandler.HandleErrorInfo(!success, err);
                 success = NativeMethods.WorkerSetTextBlockWrapMode(_workspaceClient.Agent.Id, textBlockInfoRef, addTextOptions.WrapMode, err, IntPtr.Zero);
+                ErrorHandler.HandleErrorInfo(!success, err);
                 success = NativeMethods.WorkerSetTextBlockTextBox(
                     _workspaceClient.Agent.Id, textBlockInfoRef,
                     addTextOptions.BoundingBox.X,
@@ -3125,6 +3130,12 @@ namespace Drarivan.PdfXpressSdk
                 // below.
                 return new TextFinder(this._workspaceClient.Agent, textFinderInfoRef);
             }
+            catch
+            {
+                // No TextFinder owns the info yet, so it is released here.
+                NativeMethods.WorkerReleaseTextFinderInfo(_workspaceClient.Agent.Id, textFinderInfoRef, err);
+                throw;
+            }
             finally
             {
                 NativeMethods.WorkerReleaseTextFinderOptions(_workspaceClient.Agent.Id, textFinderOptRef, err);
@@ -4151,6 +4162,7 @@ namespace Drarivan.PdfXpressSdk
             int xmlDataBindingOptionsRef = 0;
             GCHandle? continueImportGcHandle = default(GCHandle?);
             GCHandle? didMarshalAnnotationGcHandle = default(GCHandle?);
+            GCHandle? xfdfGcHandle = null;
             try
             {
                 //Target of the import.
@@ -4224,7 +4236,9 @@ namespace Drarivan.PdfXpressSdk
 
                 // The import passes an empty encoding name, so the encoding comes from the XFDF
                 // bytes or the native default.
-                success = NativeMethods.WorkerSetXmlDataBindingOptionsXml(_workspaceClient.Agent.Id, xmlDataBindingOptionsRef, System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(xfdf, 0), xfdf.Length, string.Empty, err);
+                // The XFDF stays pinned until the import has run.
+                xfdfGcHandle = GCHandle.Alloc(xfdf, GCHandleType.Pinned);
+                success = NativeMethods.WorkerSetXmlDataBindingOptionsXml(_workspaceClient.Agent.Id, xmlDataBindingOptionsRef, xfdfGcHandle.Value.AddrOfPinnedObject(), xfdf.Length, string.Empty, err);
                 ErrorHandler.HandleErrorInfo(!success, err);
 
                 //Perform the import.
@@ -4254,6 +4268,7 @@ namespace Drarivan.PdfXpressSdk
                         didMarshalAnnotationGcHandle.Value.Free();
                     }
                 }
+                TryFreeNullableGCHandle(xfdfGcHandle);
             }
         }
         #endregion
@@ -4392,6 +4407,7 @@ namespace Drarivan.PdfXpressSdk
                             throw new NullReferenceException("SourceDocument can't be null in PageArtifactOptions, when ArtifactType is SourceWatermark.");
                         //Source document.
                         success = NativeMethods.WorkerSetPageArtifactOptionsSourcePdfDocument(_workspaceClient.Agent.Id, pageArtifactTargetRef, options.SourceDocument.DocumentId, err, System.IntPtr.Zero);
+                        ErrorHandler.HandleErrorInfo(!success, err);
                         //Source page number.
                         success = NativeMethods.WorkerSetPageArtifactOptionsSourcePageNumber(_workspaceClient.Agent.Id, pageArtifactTargetRef, options.SourcePageNumber, err, System.IntPtr.Zero);
                         ErrorHandler.HandleErrorInfo(!success, err);
@@ -4680,6 +4696,7 @@ namespace Drarivan.PdfXpressSdk
                     System.IO.File.GetAttributes(options.IccProfileFilename);
             }
 
+            GCHandle? iccGcHandle = null;
             try
             {
                 bool success = false;
@@ -4709,7 +4726,9 @@ namespace Drarivan.PdfXpressSdk
                 // Without ICC data, a zero pointer and a size of 0 are passed.
                 if (options.IccProfileData != null)
                 {
-                    iccIntPtr = System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(options.IccProfileData, 0);
+                    // The profile stays pinned until the conversion has run.
+                    iccGcHandle = GCHandle.Alloc(options.IccProfileData, GCHandleType.Pinned);
+                    iccIntPtr = iccGcHandle.Value.AddrOfPinnedObject();
                     iccIntPtrSize = options.IccProfileData.Length;
                 }
                 success = NativeMethods.WorkerSetConvertOptionsIccProfileData(_workspaceClient.Agent.Id, ref convertOptions, iccIntPtr, iccIntPtrSize, err, noMustHandle);
@@ -4724,6 +4743,7 @@ namespace Drarivan.PdfXpressSdk
             finally
             {
                 NativeMethods.WorkerReleaseConvertOptions(_workspaceClient.Agent.Id, ref convertOptions, err, System.IntPtr.Zero);
+                TryFreeNullableGCHandle(iccGcHandle);
             }
         }
         #endregion

@@ -142,9 +142,9 @@ namespace Drarivan.PdfXpressSdk
 		public void Insert(int index, Document doc)
 		{
 			int numDocs = Count;
-			// Only an index below Count inserts. An index equal to or above Count is ignored
-			// without error, so this never appends.
-			if (index < numDocs)
+			// An index up to Count inserts, so an index equal to Count appends. An index above
+			// Count is ignored without error.
+			if (index <= numDocs)
 			{
 				List.Insert(index, doc);
 			}

@@ -105,8 +105,15 @@ namespace Drarivan.PdfXpressSdk
 					IntPtr paramUri = Marshal.StringToHGlobalAnsi(value);
 					// Setters pass docInfoRef as well as the link reference; getters pass only the
 					// link reference.
-					bool bSucceeded = NativeMethods.WorkerSetHyperlinkURI(_workspaceClient.Agent.Id, docInfoRef, hyperlinkInfoRef, paramUri, workerErrorInfo, (IntPtr) 0);
-					ErrorHandler.HandleErrorInfo(!bSucceeded, workerErrorInfo);
+					try
+					{
+						bool bSucceeded = NativeMethods.WorkerSetHyperlinkURI(_workspaceClient.Agent.Id, docInfoRef, hyperlinkInfoRef, paramUri, workerErrorInfo, (IntPtr) 0);
+						ErrorHandler.HandleErrorInfo(!bSucceeded, workerErrorInfo);
+					}
+					finally
+					{
+						Marshal.FreeHGlobal(paramUri);
+					}
 				}
 				else
 				{

@@ -139,10 +139,15 @@ namespace Drarivan.PdfXpressSdk {
 					IntPtr unmanagedFileData = Marshal.AllocHGlobal(value.Length);
 					Marshal.Copy(value, 0, unmanagedFileData, value.Length);
 
-					bool ret =
-						NativeMethods.WorkerSetAttachmentData(
-							_workspaceClient.Agent.Id, attachmentInfoRef, ref unmanagedFileData, value.Length, internalError, IntPtr.Zero);
-					ErrorHandler.HandleErrorInfo(!ret, internalError);
+					try {
+						bool ret =
+							NativeMethods.WorkerSetAttachmentData(
+								_workspaceClient.Agent.Id, attachmentInfoRef, ref unmanagedFileData, value.Length, internalError, IntPtr.Zero);
+						ErrorHandler.HandleErrorInfo(!ret, internalError);
+					} finally {
+						// The engine keeps its own copy of the data.
+						Marshal.FreeHGlobal(unmanagedFileData);
+					}
 
 					return;
 				}
@@ -182,9 +187,13 @@ namespace Drarivan.PdfXpressSdk {
 					// round-trip through the native name.
 					IntPtr unmanagedString = Marshal.StringToHGlobalAnsi(value);
 
-					bool ret = NativeMethods.WorkerSetAttachmentName(
-						_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
-					ErrorHandler.HandleErrorInfo(!ret, internalError);
+					try {
+						bool ret = NativeMethods.WorkerSetAttachmentName(
+							_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
+						ErrorHandler.HandleErrorInfo(!ret, internalError);
+					} finally {
+						Marshal.FreeHGlobal(unmanagedString);
+					}
 
 					return;
 				}
@@ -221,9 +230,13 @@ namespace Drarivan.PdfXpressSdk {
 
 					IntPtr unmanagedString = Marshal.StringToHGlobalAnsi(value);
 
-					bool ret = NativeMethods.WorkerSetAttachmentMIMEType(
-						_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
-					ErrorHandler.HandleErrorInfo(!ret, internalError);
+					try {
+						bool ret = NativeMethods.WorkerSetAttachmentMIMEType(
+							_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
+						ErrorHandler.HandleErrorInfo(!ret, internalError);
+					} finally {
+						Marshal.FreeHGlobal(unmanagedString);
+					}
 
 					return;
 				}
@@ -260,9 +273,13 @@ namespace Drarivan.PdfXpressSdk {
 
 					IntPtr unmanagedString = Marshal.StringToHGlobalAnsi(value);
 
-					bool ret = NativeMethods.WorkerSetAttachmentDescription(
-						_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
-					ErrorHandler.HandleErrorInfo(!ret, internalError);
+					try {
+						bool ret = NativeMethods.WorkerSetAttachmentDescription(
+							_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
+						ErrorHandler.HandleErrorInfo(!ret, internalError);
+					} finally {
+						Marshal.FreeHGlobal(unmanagedString);
+					}
 
 					return;
 				}
@@ -322,9 +339,13 @@ namespace Drarivan.PdfXpressSdk {
 					// here.
 					IntPtr unmanagedString = Marshal.StringToHGlobalAnsi(value);
 
-					bool ret = NativeMethods.WorkerSetAttachmentCreationDate(
-						_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
-					ErrorHandler.HandleErrorInfo(!ret, internalError);
+					try {
+						bool ret = NativeMethods.WorkerSetAttachmentCreationDate(
+							_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
+						ErrorHandler.HandleErrorInfo(!ret, internalError);
+					} finally {
+						Marshal.FreeHGlobal(unmanagedString);
+					}
 
 					return;
 				}
@@ -361,9 +382,13 @@ namespace Drarivan.PdfXpressSdk {
 
 					IntPtr unmanagedString = Marshal.StringToHGlobalAnsi(value);
 
-					bool ret = NativeMethods.WorkerSetAttachmentModificationDate(
-						_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
-					ErrorHandler.HandleErrorInfo(!ret, internalError);
+					try {
+						bool ret = NativeMethods.WorkerSetAttachmentModificationDate(
+							_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
+						ErrorHandler.HandleErrorInfo(!ret, internalError);
+					} finally {
+						Marshal.FreeHGlobal(unmanagedString);
+					}
 
 					return;
 				}
@@ -397,10 +422,14 @@ namespace Drarivan.PdfXpressSdk {
 
 					IntPtr unmanagedString = Marshal.StringToHGlobalAnsi(value);
 
-					bool ret =
-						NativeMethods.WorkerSetAttachmentCheckSum(
-							_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
-					ErrorHandler.HandleErrorInfo(!ret, internalError);
+					try {
+						bool ret =
+							NativeMethods.WorkerSetAttachmentCheckSum(
+								_workspaceClient.Agent.Id, attachmentInfoRef, unmanagedString, internalError, IntPtr.Zero);
+						ErrorHandler.HandleErrorInfo(!ret, internalError);
+					} finally {
+						Marshal.FreeHGlobal(unmanagedString);
+					}
 
 					return;
 				}

@@ -241,7 +241,7 @@ namespace Drarivan.Loader.Net
             // Throws PlatformNotSupportedException before the count is raised, so an unsupported
             // platform leaves the refcount unchanged.
             CheckSupportedPlatform();
-            if ((m_iRefCount = m_iRefCount+1) == 1)
+            if (Interlocked.Increment(ref m_iRefCount) == 1)
             {
                 StringBuilder sbTemp = new StringBuilder((int)MAX_PATH_AND_FILENAME);
                 GetSystemDirectory(sbTemp, MAX_PATH_AND_FILENAME);
@@ -322,7 +322,7 @@ namespace Drarivan.Loader.Net
                     strResourceName = this_assem.GetName().Name;
 
                 //resource name is formed by appending to simple name the upper case name of the worker dll with a .ssm extension
-                string strPartialResourceName = strWorkerDllName.ToUpper(System.Globalization.CultureInfo.CurrentCulture);
+                string strPartialResourceName = strWorkerDllName.ToUpperInvariant();
                 strPartialResourceName = System.IO.Path.ChangeExtension(strPartialResourceName, ".ssm");
                 strResourceName += "." + strPartialResourceName;
             }
@@ -473,8 +473,9 @@ namespace Drarivan.Loader.Net
                     StringBuilder sbPathL = new StringBuilder((int)MAX_PATH_AND_FILENAME);
                     // GetTempPath can return an 8.3 short path, so it is expanded here so the
                     // folder name stays the same from run to run.
-                    GetLongPathName(strWorkerLibPathName, sbPathL, MAX_PATH_AND_FILENAME);
-                    strWorkerLibPathName = sbPathL.ToString();
+                    // A failed expansion (0) keeps the temp path as it is.
+                    if (GetLongPathName(strWorkerLibPathName, sbPathL, MAX_PATH_AND_FILENAME) > 0)
+                        strWorkerLibPathName = sbPathL.ToString();
                 }
 
                 // Default layout is <base>\Drarivan\<GUID>. An ini override is used exactly as
@@ -543,6 +544,9 @@ namespace Drarivan.Loader.Net
                     }
                     catch (IOException)
                     {
+                        // A failed write closes the file, so the next attempt can check and delete it.
+                        fsTarget?.Close();
+                        fsTarget = null;
                         Thread.Sleep(iRetryPause);
                         continue;
                     }
