@@ -457,6 +457,7 @@ static Raster fromPageInfo(const PageInfo *info, const uint32_t *palette)
 
 // ---- documents and files ----
 
+// A form set's header is its file type, name and version; a form definition's its version, name and comments.
 typedef void (*HeaderCallback)(void *, const char16_t *, const char16_t *, const char16_t *);
 typedef void (*NameCallback)(void *, const char16_t *);
 typedef void (*ItemCallback)(void *, const char16_t *, const char16_t *);
@@ -680,7 +681,7 @@ WORKER_API int WorkerParseFormSetFile(Document *doc, File *file)
     return run(doc, "ParseFormSetFile", [&] {
         doc->parsed = parseFile(file, "FormSet");
         const Element &set = doc->parsed;
-        ((HeaderCallback)doc->callbacks[FormSet])(doc->userData[FormSet], set.get("version").c_str(), set.get("name").c_str(), u"");
+        ((HeaderCallback)doc->callbacks[FormSet])(doc->userData[FormSet], u"FormSet", set.get("name").c_str(), set.get("version").c_str());
         for (const Element &e : set.children) {
             if (e.name == "FormDefinition")
                 ((NameCallback)doc->callbacks[FormSetFormDefinition])(doc->userData[FormSetFormDefinition], e.get("file").c_str());

@@ -169,13 +169,13 @@ namespace Drarivan.Tests.Part002
         public void ContentReadsBackAsTheCodeEncodesIt()
         {
             string setPath = Path.Combine(folder, "escaped.xml");
-            File.WriteAllText(setPath, "<FormSet version=\"2.0\" name=\"S\"><Identification type=\"T\" content=\"a~#32;b~#60;\"/></FormSet>");
+            File.WriteAllText(setPath, "<FormSet version=\"2.0\" name=\"S\"><Identification type=\"T\" content=\"a~#32;b~#60;~#12\"/></FormSet>");
             using (var director = new FormDirector())
             using (var set = new FormSetFile(director))
             {
                 set.Filename = setPath;
                 set.Read();
-                Assert.Equal("a b<", set.Identification.Content);
+                Assert.Equal("a b<~#12", set.Identification.Content);
                 // Set in memory, only letters and digits survive: other characters lose their hidden escape prefix.
                 set.Identification.Content = "a b";
                 Assert.Equal("a32;b", set.Identification.Content);

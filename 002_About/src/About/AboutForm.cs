@@ -154,10 +154,9 @@ namespace About
 			
 			try
 			{
-				using (System.IO.Stream str = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(TextTable.GetString179()))
-				{
-					this.logoPictureBox.Image = System.Drawing.Image.FromStream(str);
-				}
+				// The image reads from its stream for as long as it lives, so the stream stays open.
+				System.IO.Stream str = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(TextTable.GetString179());
+				this.logoPictureBox.Image = System.Drawing.Image.FromStream(str);
 			}
 			catch
 			{

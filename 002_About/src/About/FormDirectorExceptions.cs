@@ -1028,9 +1028,9 @@ namespace Drarivan.FormDirectorSdk
 			System.Globalization.CultureInfo culture =
 				new System.Globalization.CultureInfo( TextTable.GetString11() );
 
-			// The version comes from the fileType text, parsed with the culture named by
+			// The version comes from the version text, parsed with the culture named by
 			// GetString11. Malformed text throws FormatException, and null gives 0.
-			this.fileVersion = Convert.ToDouble( fileType, culture );
+			this.fileVersion = Convert.ToDouble( workspaceVersion, culture );
 			
 			// Setting Name marks the set dirty; Read clears the flag once parsing ends.
 			this.Name = name;

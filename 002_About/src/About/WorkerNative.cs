@@ -302,16 +302,16 @@ namespace About {
         }
         /// <summary>
         /// Loads the native worker once per process state. Repeated calls while it is loaded do
-        /// nothing beyond the Library assignment.
+        /// nothing.
         /// </summary>
         internal static void LoadWorker() {
             object syncRoot = SyncRoot;
             System.Threading.Monitor.Enter(syncRoot);
             try {
-                // Library is reassigned on every call, including when IsLoaded is already true.
-                Library = new CaseMappings.LibraryLoader();
                 try {
                     if (!IsLoaded) {
+                        // The loader that loads the worker is kept for UnloadWorker.
+                        Library = new CaseMappings.LibraryLoader();
                         Library.LoadFromFile(GetLibraryName(), TextResources.TextTable.GetString103(), GetPlatformName());
                         IsLoaded = true;
                     }

@@ -87,13 +87,13 @@ namespace Drarivan.FormDirectorSdk
 					{
 						int v = 0;
 						int j;
-						for (j = i+2; j < i+7 && Char.IsDigit(m_Content, j); j++)
+						for (j = i+2; j < i+7 && j < m_Content.Length && Char.IsDigit(m_Content, j); j++)
 						{
 							v = v * 10 + (m_Content[j] - 48);
 						}
 						// Without a closing ';' the '~' is copied as plain text and scanning
 						// resumes at the next char.
-						if (m_Content[j] == ';')
+						if (j < m_Content.Length && m_Content[j] == ';')
 						{
 							sb.Append((char)v);
 							i = j;

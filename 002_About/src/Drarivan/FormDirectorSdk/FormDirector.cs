@@ -132,6 +132,8 @@ namespace Drarivan.FormDirectorSdk
                     if (aboutForm != null)
 					{
                         aboutForm.Close();
+                        // Closing a form shown with ShowDialog does not dispose it.
+                        aboutForm.Dispose();
 					    aboutForm = null;
 					}
 				}
