@@ -418,11 +418,6 @@ namespace Drarivan.Forms {
             _disposed = true;
 
             if (disposing) {
-                if (FormFix != null) {
-                    // FormFix is freed before the processors built on it.
-                    FormFix.Dispose();
-                }
-
                 if (fieldTypeProcessors != null) {
                     // Only engines currently in the pools are disposed; ones still held by callers
                     // are not reached here.
@@ -472,6 +467,11 @@ namespace Drarivan.Forms {
                             scanFix.Dispose ();
                         }
                     }
+                }
+
+                if (FormFix != null) {
+                    // FormFix is freed after the processors built on it.
+                    FormFix.Dispose();
                 }
             }
         }

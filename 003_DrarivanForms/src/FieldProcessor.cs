@@ -73,103 +73,113 @@ namespace Drarivan.Forms
             {
                 return fieldResult;
             }
+
+            try
+            {
+                if (formResult.Canceled)
+                   return fieldResult;
+
+                //////////////////////////////////////////////////////////////////
+                // Enhance the field image using ScanFix.
+
+                operationIndex = field.Operations.GetIndexOfType("ScanFix/Enhancement");
+                // Enhancement is optional; without it the drop-out bitmap goes straight to
+                // recognition.
+                if (operationIndex >= 0 &&
+                    !TryEnhanceFieldImage(field.Operations[operationIndex], ref workingFieldImage, ref fieldResult, fieldType, outputIntermediateFieldImages))
+                {
+                    return fieldResult;
+                }
+
+                if (formResult.Canceled)
+                    return fieldResult;
+
+                //////////////////////////////////////////////////////////////////
+                // Process the field image with FormFix OMR/FTCP/SmartZone
+                operationIndex = field.Operations.GetIndexOfType("FormFix/OMR");
+                if (operationIndex >= 0)
+                {
+                    ProcessOmrField(field.Operations[operationIndex], workingFieldImage, ref fieldResult, field.Location, identificationResult);
+
+                    // formTimingResult is shared by fields processed concurrently, so each total is
+                    // added under a lock on it.
+                    lock (formTimingResult)
+                        formTimingResult.TotalOmrTime += fieldResult.Timing.AnalysisTime;
+                    return fieldResult;
+                }
             
-            if (formResult.Canceled)
-               return fieldResult;
+                operationIndex = field.Operations.GetIndexOfType("FormFix/FieldTypeClassificationProcessor");
+                if (operationIndex >= 0)
+                {
+                    ProcessFTCPField(field,
+                                     ref formTimingResult,
+                                     field.Operations[operationIndex],
+                                     workingFieldImage,
+                                     ref fieldResult,
+                                     field.Location,
+                                     identificationResult);
 
-            //////////////////////////////////////////////////////////////////
-            // Enhance the field image using ScanFix.
+                    lock (formTimingResult)
+                        formTimingResult.TotalFTCPTime += fieldResult.Timing.AnalysisTime;
 
-            operationIndex = field.Operations.GetIndexOfType("ScanFix/Enhancement");
-            // Enhancement is optional; without it the drop-out bitmap goes straight to
-            // recognition.
-            if (operationIndex >= 0 &&
-                !TryEnhanceFieldImage(field.Operations[operationIndex], ref workingFieldImage, ref fieldResult, fieldType, outputIntermediateFieldImages))
-            {
-                return fieldResult;
-            }
+                    return fieldResult;
+                }
 
-            if (formResult.Canceled)
-                return fieldResult;
-
-            //////////////////////////////////////////////////////////////////
-            // Process the field image with FormFix OMR/FTCP/SmartZone
-            operationIndex = field.Operations.GetIndexOfType("FormFix/OMR");
-            if (operationIndex >= 0)
-            {
-                ProcessOmrField(field.Operations[operationIndex], workingFieldImage, ref fieldResult, field.Location, identificationResult);
-
-                // formTimingResult is shared by fields processed concurrently, so each total is
-                // added under a lock on it.
-                lock (formTimingResult)
-                    formTimingResult.TotalOmrTime += fieldResult.Timing.AnalysisTime;
-                return fieldResult;
-            }
-            
-            operationIndex = field.Operations.GetIndexOfType("FormFix/FieldTypeClassificationProcessor");
-            if (operationIndex >= 0)
-            {
-                ProcessFTCPField(field,
-                                 ref formTimingResult,
-                                 field.Operations[operationIndex],
-                                 workingFieldImage,
-                                 ref fieldResult,
-                                 field.Location,
-                                 identificationResult);
-
-                lock (formTimingResult)
-                    formTimingResult.TotalFTCPTime += fieldResult.Timing.AnalysisTime;
-
-                return fieldResult;
-            }
-
-            operationIndex = field.Operations.GetIndexOfType("SmartZoneICR/Recognition");
-            if (operationIndex >= 0)
-            {
-                ProcessIcrField(field.Operations[operationIndex], workingFieldImage, ref fieldResult);
-                lock (formTimingResult)
-                    formTimingResult.TotalIcrTime += fieldResult.Timing.AnalysisTime;
-                return fieldResult;
-            }
-
-            operationIndex = field.Operations.GetIndexOfType("SmartZoneOCR/Recognition");
-            if (operationIndex >= 0)
-            {
-                ProcessOcrField(field.Operations[operationIndex], workingFieldImage, ref fieldResult);
-
-                lock (formTimingResult)
-                    formTimingResult.TotalOcrTime += fieldResult.Timing.AnalysisTime;
-                return fieldResult;
-            }
-
-            operationIndex = field.Operations.GetIndexOfType("SmartZone/Recognition");
-            if (operationIndex >= 0)
-            {
-                // The generic SmartZone operation has no engine in its type name, so the field's
-                // "Pegasus/Type" content picks ICR or OCR; any other value throws.
-                if (field.OtherDataItems[fieldTypeIndex].Content == "ICR")
+                operationIndex = field.Operations.GetIndexOfType("SmartZoneICR/Recognition");
+                if (operationIndex >= 0)
                 {
                     ProcessIcrField(field.Operations[operationIndex], workingFieldImage, ref fieldResult);
                     lock (formTimingResult)
                         formTimingResult.TotalIcrTime += fieldResult.Timing.AnalysisTime;
+                    return fieldResult;
                 }
-                else if (field.OtherDataItems[fieldTypeIndex].Content == "OCR")
+
+                operationIndex = field.Operations.GetIndexOfType("SmartZoneOCR/Recognition");
+                if (operationIndex >= 0)
                 {
                     ProcessOcrField(field.Operations[operationIndex], workingFieldImage, ref fieldResult);
+
                     lock (formTimingResult)
                         formTimingResult.TotalOcrTime += fieldResult.Timing.AnalysisTime;
-                }
-                else
-                {
-                    throw new FormatException("A DataItem with Type equal to \"Pegasus/Type\" had an unexpected content value.");
+                    return fieldResult;
                 }
 
+                operationIndex = field.Operations.GetIndexOfType("SmartZone/Recognition");
+                if (operationIndex >= 0)
+                {
+                    // The generic SmartZone operation has no engine in its type name, so the field's
+                    // "Pegasus/Type" content picks ICR or OCR; any other value throws.
+                    if (field.OtherDataItems[fieldTypeIndex].Content == "ICR")
+                    {
+                        ProcessIcrField(field.Operations[operationIndex], workingFieldImage, ref fieldResult);
+                        lock (formTimingResult)
+                            formTimingResult.TotalIcrTime += fieldResult.Timing.AnalysisTime;
+                    }
+                    else if (field.OtherDataItems[fieldTypeIndex].Content == "OCR")
+                    {
+                        ProcessOcrField(field.Operations[operationIndex], workingFieldImage, ref fieldResult);
+                        lock (formTimingResult)
+                            formTimingResult.TotalOcrTime += fieldResult.Timing.AnalysisTime;
+                    }
+                    else
+                    {
+                        throw new FormatException("A DataItem with Type equal to \"Pegasus/Type\" had an unexpected content value.");
+                    }
+
+                    return fieldResult;
+                }
+
+                // No recognition operation: the result keeps only the clip outputs, and Result stays
+                // null unless the type is "Clip".
                 return fieldResult;
             }
-
-            // No recognition operation: the result keeps only the clip outputs, and Result stays
-            // null unless the type is "Clip".
-            return fieldResult;
+            finally
+            {
+                // Kept images belong to the result; otherwise nothing holds the working image once
+                // the field is done.
+                if (!outputIntermediateFieldImages && !fieldType.Equals("Clip") && workingFieldImage != null)
+                    workingFieldImage.Dispose();
+            }
         }
 
         /// <summary>
@@ -252,8 +262,9 @@ namespace Drarivan.Forms
                 if (fieldType.Equals("Clip"))
                     fieldResult.Result = enhanceWorkingFieldImage;
 
-                // If we're not using the image, we need to free its memory
-                if (!outputIntermediateFieldImages && !fieldType.Equals("Clip") && workingFieldImage != null)
+                // If we're not using the image, we need to free its memory; a clip's Result now
+                // holds the enhanced image instead.
+                if (!outputIntermediateFieldImages && workingFieldImage != null)
                 {
                     workingFieldImage.Dispose();
                     workingFieldImage = null;
@@ -283,10 +294,10 @@ namespace Drarivan.Forms
         private void ProcessOmrField(DataItem dataItem, Bitmap fieldImage, ref FieldResult fieldResult, Rectangle fieldLocation, FormFixSdk.IdentificationResult identificationResult)
         {
             var omrProcessor = componentManager.GetOmrProcessor();
+            FormImage formImage = null;
             try
             {
                 omrProcessor.ReadFromStream(dataItem.Content);
-                FormImage formImage;
                 // DynamicAndStatic is downgraded to StaticFieldLocation on the pooled processor;
                 // both static modes need the clip area and form model to place marks.
                 switch (omrProcessor.AnalysisComparisonMethod)
@@ -314,10 +325,6 @@ namespace Drarivan.Forms
                 fieldResult.Timing.AnalysisTime = sw.Elapsed;
 
                 fieldResult.Result = omrFieldResult;
-
-                // formImage is not disposed when AnalyzeField throws; only the success path
-                // reaches this line.
-                formImage.Dispose();
                 return;
             }
             catch (FormFixException ex)
@@ -337,6 +344,9 @@ namespace Drarivan.Forms
             }
             finally
             {
+                // formImage is disposed however the analysis ends.
+                if (formImage != null)
+                    formImage.Dispose();
                 componentManager.ReleaseOmrProcessor(omrProcessor);
             }
         }
