@@ -6,6 +6,9 @@ class WcharStringMarshaler : ICustomMarshaler
 {
    // The manner of freeing native data, taken from the cookie.
    string mCleanup = null;
+   // Buffers this marshaler allocated for strings passed in; the instance serves every call with
+   // its cookie, so the cookie's manner of freeing stays for the engine's own strings.
+   readonly System.Collections.Generic.HashSet<IntPtr> mAllocated = new System.Collections.Generic.HashSet<IntPtr>();
    public IntPtr MarshalManagedToNative(object managedObject)
    {
       if (managedObject == null)
@@ -24,9 +27,10 @@ class WcharStringMarshaler : ICustomMarshaler
 
       Marshal.Copy(buffer, 0, nativeData, buffer.Length);
 
-      // Memory from AllocHGlobal must be released with FreeHGlobal, so this overrides whatever
-      // cleanup the cookie named for this instance.
-      mCleanup = "FREEHGLOBAL";
+      // Memory from AllocHGlobal must be released with FreeHGlobal, whatever cleanup the cookie
+      // names.
+      lock (mAllocated)
+         mAllocated.Add(nativeData);
 
       return nativeData;
    }
@@ -62,6 +66,12 @@ class WcharStringMarshaler : ICustomMarshaler
    {
       int iStatus = 0;
 
+      lock (mAllocated)
+         if (mAllocated.Remove(pNativeData))
+         {
+            Marshal.FreeHGlobal(pNativeData);
+            return;
+         }
 
       // Null and empty cookies leave native data alone, and so does "APIDELETE"; the other cases
       // free the buffer and turn a nonzero status into an exception.
@@ -102,8 +112,8 @@ class WcharStringMarshaler : ICustomMarshaler
    }
 
    /// <summary>
-   /// The cookie selects how CleanUpNativeData frees the buffer; each call builds a new instance,
-   /// so the choice is never shared between marshalers.
+   /// The cookie selects how CleanUpNativeData frees the engine's buffers; each cookie gets its
+   /// own instance, which the runtime keeps for every call that names it.
    /// </summary>
    public static ICustomMarshaler GetInstance(string cookie)
    {

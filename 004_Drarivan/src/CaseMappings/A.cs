@@ -121,7 +121,17 @@ namespace CaseMappings
                && !File.Exists(Path.Combine(NativeMethods.GetSystemDirectoryPath(), @"AtomX64.ini"))
                && !loaded)
             {
-               ExtractAndLoad(sAssemblyName, sDrarivanInformation, sNonce);
+               try
+               {
+                  ExtractAndLoad(sAssemblyName, sDrarivanInformation, sNonce);
+               }
+               catch
+               {
+                  // The count is taken back so that a later call counts as the first again and
+                  // retries the load.
+                  --refCount;
+                  throw;
+               }
                // The shutdown handler receives the cache path so it can delete the file after the
                // library has been freed.
                UnloadHandler.Register(GetCachedPath(), moduleHandle);
@@ -140,7 +150,15 @@ namespace CaseMappings
             // freed through MemoryModule rather than FreeLibrary.
             if(++refCount == 1 && !loaded)
             {
-               LoadIntoMemory(sAssemblyName, sDrarivanInformation, sNonce);
+               try
+               {
+                  LoadIntoMemory(sAssemblyName, sDrarivanInformation, sNonce);
+               }
+               catch
+               {
+                  --refCount;
+                  throw;
+               }
                UnloadHandler.RegisterHandle(memoryModule);
                loaded = true;
             }
@@ -295,7 +313,7 @@ namespace CaseMappings
             int lastSeparator = prefix.LastIndexOf('.');
             if (lastSeparator > -1)
                resourceName = prefix.Remove(0, lastSeparator + 1);
-            string pkdFileNameUpperCase = fileName.ToUpper(CultureInfo.CurrentCulture);
+            string pkdFileNameUpperCase = fileName.ToUpperInvariant();
             // the resource carries the pkd extension
             pkdFileNameUpperCase = Path.ChangeExtension(pkdFileNameUpperCase, @"pkd");
             resourceName += '.' + pkdFileNameUpperCase;
@@ -1015,7 +1033,7 @@ namespace CaseMappings
          string sBuf = File.ReadAllText(sFile);
 
          // get rid of variability based on platform charset encoding by breaking lines manually
-         var lines = sBuf.Split(new string[]{Environment.NewLine}, StringSplitOptions.RemoveEmptyEntries);
+         var lines = sBuf.Split(new string[]{"\r\n", "\n"}, StringSplitOptions.RemoveEmptyEntries);
          Dictionary<string, string> dictSection = null;
          foreach (string line in lines)
          {

@@ -872,11 +872,11 @@ namespace Drarivan.SmartZoneOCRSdk
 				// Add the characters if they don't already exist and sort them
 				string newCharSet = DeduplicateSorted(this.m_Charset + characters);
 				// The flag is set only when the merged string actually differs, so adding
-				// characters already present does not force a resend.
-				m_charSetChanged = newCharSet != this.m_Charset;
+				// characters already present does not force a resend, nor drop one pending.
 				// Store the final character set
-				if (m_charSetChanged)
+				if (newCharSet != this.m_Charset)
 				{
+					m_charSetChanged = true;
 					this.m_Charset = newCharSet;
 					setEnumFromCharset();
 				}
@@ -978,10 +978,11 @@ namespace Drarivan.SmartZoneOCRSdk
 			if (m_Languages.Count == 1)
 			{
 				// Asian languages map to an empty string in languageMap, so an empty set for them
-				// means the engine's own full set and is treated as AllCharacters.
-				if (isLanguageASIAN(m_Languages[0]) && string.IsNullOrEmpty(m_Charset))
+				// means the engine's own full set and is treated as AllCharacters. They have no
+				// other kind, so any characters make the set Custom.
+				if (isLanguageASIAN(m_Languages[0]))
 				{
-					m_EnumValue = EnumCharacterSet.AllCharacters;
+					m_EnumValue = string.IsNullOrEmpty(m_Charset) ? EnumCharacterSet.AllCharacters : EnumCharacterSet.Custom;
 				}
 				else if (GetLanguageCharacters(LowerCase, m_Languages[0]).Equals(m_Charset, StringComparison.Ordinal))
 				{
